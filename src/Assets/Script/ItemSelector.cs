@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ItemSelector : MonoBehaviour
+{
+	void Start ()
+	{
+
+	}
+	
+	void Update ()
+	{
+	
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Voxel;
+using Voxel.Assests.Item;
+using Voxel.Mod;
+using Voxel.World;
+using Object = UnityEngine.Object;
+
+using Random = UnityEngine.Random;
+
+public class AnimalManager : MonoBehaviour
+{
+
+	public List<string> animals;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BuildingHelper : MonoBehaviour
+{
+	public BuildingStateDisplay display;
+
+	void Update()
+	{
+		display.UpdateHelper();
+	}
+}

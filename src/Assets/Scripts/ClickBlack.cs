@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ClickBlack : MonoBehaviour
+{
+	public Guide guide;
+
+	void OnClick()
+	{
+		guide.QuickFinish.hideTip = true;
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CloseDailyMissionBtn : MonoBehaviour
+{
+	public GameObject dailyMission;
+	void OnClick()
+	{
+		dailyMission.SetActiveRecursively(false);
+	}
+}

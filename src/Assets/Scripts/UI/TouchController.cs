@@ -1,0 +1,7 @@
+using UnityEngine;
+using Libs;
+
+public class TouchController : YcBehaviour
+{
+
+}

@@ -1,0 +1,6 @@
+using Libs;
+using UnityEngine;
+
+[AddComponentMenu("Single/Manager/BlockMananger")]
+public class BlockManager:YcBehaviour
+{}

@@ -1,0 +1,7 @@
+public enum ChunkEvent
+{
+    ChunkCreated,
+    ChunkReady,
+    ChunkUpdate,
+    ChunkRemove,
+}

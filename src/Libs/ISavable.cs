@@ -1,0 +1,5 @@
+public interface ISavable
+{
+    void Load();
+    void Save();
+}

@@ -1,0 +1,9 @@
+using System;
+
+using jalriNor.Legion.Events;
+
+[Serializable]
+public enum UIEvents
+{
+    TeleportGo, TeleportCancle
+}

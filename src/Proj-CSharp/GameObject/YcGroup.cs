@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class YcGroup : MonoBehaviour
+{
+    public event System.Action AfterEnable;
+    public event System.Action AfterDisable;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ReFill : MonoBehaviour
+{
+    public void Show(int block)
+    {
+  
+    }
+}
