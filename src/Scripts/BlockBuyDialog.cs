@@ -3,7 +3,6 @@ using Libs;
 using Libs.Unity.Attributes;
 using MyDebuger;
 using UnityEngine;
-using Voxel.Module.Packsage;
 
 public class BlockBuyDialog : YcBehaviour
 {

@@ -2,7 +2,6 @@ using Libs;
 using Libs.Unity.Attributes;
 using UnityEngine;
 using Voxel.Module.Building;
-using Voxel.Module.Map;
 
 [RequireComponent(typeof(UIButton))]
 public class BuildingButton : YcBehaviour

@@ -8,7 +8,6 @@ using System.Text;
 using System.Xml.Serialization;
 using System;
 using System.Collections;
-using Voxel.API;
 using Voxel.Math;
 using Voxel.Module.Building;
 using Voxel.World;
@@ -223,7 +222,7 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
                     if (chunk.GetBlock(fillpos.x, y, fillpos.z) == 0)
                     {
                         chunk.SetBlock(fillpos.x, y, fillpos.z, bottom);
-                        chunk.SetState(fillpos.x, y, fillpos.z, Block.BlockDef.List[bottom].State);
+                        chunk.SetState(fillpos.x, y, fillpos.z, Voxel.World.Block.BlockDef.List[bottom].State);
                     }
                 }
             }
@@ -293,7 +292,7 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
                     if (chunk.GetBlock(fillpos.x, y, fillpos.z) == 0)
                     {
                         chunk.SetBlock(fillpos.x, y, fillpos.z, bottom);
-                        chunk.SetState(fillpos.x, y, fillpos.z, Block.BlockDef.List[bottom].State);
+                        chunk.SetState(fillpos.x, y, fillpos.z, Voxel.World.Block.BlockDef.List[bottom].State);
                     }
                 }
             }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Voxel.Module.Packsage;
 using Ex = System.Exception;
 
 public class BagGrid : Libs.YcBehaviour

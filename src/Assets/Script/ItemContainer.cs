@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using MyLib;
 using Voxel.World;
 
 public class ItemContainer : MonoBehaviour
@@ -39,7 +38,7 @@ public class ItemContainer : MonoBehaviour
 		switch (Current.Info.Type) {
 		case "Block":
 			try {
-				var info = Block.BlockDef.List [Current.Info.MetaInfo];
+				var info = Voxel.World.Block.BlockDef.List [Current.Info.MetaInfo];
 				if (info.Name != null) {
 					sprite.spriteName = info.Name;
 				}

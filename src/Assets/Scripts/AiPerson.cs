@@ -4,14 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using FluentBehaviourTree;
-using Voxel.World.Gen;
 using Voxel;
-using Voxel.Util;
 using Libs.Unity.Attributes;
 using Voxel.Math;
-using Voxel.Assests.Item;
 using Voxel.Module.Building;
-using Voxel.Mod;
 using Voxel.World;
 
 
@@ -326,7 +322,7 @@ public class AiPerson : Creature
 		Vector3i pos;
 		if (BlockRay.Raycast(ray, out pos, dist, true))
 		{
-			Bounds b = World.GameUtils.PositionToBounds(pos);
+			Bounds b = GameUtils.PositionToBounds(pos);
 			b.IntersectRay(ray, out dist);
 
 			dist = Mathf.Max(dist - ang_h,0);
@@ -338,7 +334,7 @@ public class AiPerson : Creature
 		var ray2 = new Ray(Below, forwoard);
 		if (BlockRay.RaycastEmpty(ray2, out pos, dist, true))
 		{
-			Bounds b = World.GameUtils.PositionToBounds(pos);
+			Bounds b = GameUtils.PositionToBounds(pos);
 			b.IntersectRay(ray2, out dist);
 			dist = Mathf.Max(dist - ang_h, 0);
 		}

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Voxel;
-using Voxel.Assests.Item;
-using Voxel.Mod;
 using Voxel.World;
 using Object = UnityEngine.Object;
 

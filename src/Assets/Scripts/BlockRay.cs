@@ -22,7 +22,7 @@ public class BlockRay
             if (c == IntPtr.Zero)
                 return false;
 
-            Chunk chunk = new Chunk(c);
+            var chunk = new Voxel.World.Chunk(c);
             if (!chunk.Ready)
                 return false;
 
@@ -60,7 +60,7 @@ public class BlockRay
             if (c == IntPtr.Zero)
                 return false;
 
-            Chunk chunk = new Chunk(c);
+            var chunk = new Voxel.World.Chunk(c);
             if (!chunk.Ready)
                 return false;
 
@@ -99,7 +99,7 @@ public class BlockRay
             if (c == IntPtr.Zero)
                 return false;
 
-            Chunk chunk = new Chunk(c);
+            var chunk = new Voxel.World.Chunk(c);
             if (!chunk.Ready)
                 return false;
             byte block = chunk.GetBlock(b.x - chunkPos.x, b.y, b.z - chunkPos.y);
@@ -128,7 +128,7 @@ public class BlockRay
             if (c == IntPtr.Zero)
                 return false;
 
-            Chunk chunk = new Chunk(c);
+            var chunk = new Voxel.World.Chunk(c);
             if (!chunk.Ready)
                 return false;
             byte block = chunk.GetBlock(b.x - chunkPos.x, b.y, b.z - chunkPos.y);

@@ -7,8 +7,6 @@ using Voxel.Math;
 using Voxel.World;
 using System;
 using System.Linq;
-using Vector3 = Voxel.Math.Vector3;
-using Vector2 = Voxel.Math.Vector2;
 
 [AddComponentMenu("Single/Manager/ActorManager")]
 public class ActorManager : YcBehaviour, ISavable

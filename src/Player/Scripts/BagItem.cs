@@ -2,10 +2,6 @@ using UnityEngine;
 using Libs;
 using Libs.Unity.Attributes;
 using MyDebuger;
-using Voxel.Module.Packsage;
-using Voxel.Module.Name;
-using Voxel.Module.Animal;
-using Voxel.Module.ModelPrefab;
 /// <summary>
 /// 背包里的各个图标的信息
 /// </summary>
@@ -53,7 +49,7 @@ public class BagItem : YcBehaviour
         int block;
         if (int.TryParse(type, out block))
         {
-            var item = new BlockItem { Info = new Item.ItemInfo(type: "Block", metaInfo: block) };
+            var item = new BlockItem { Info = new Item.ItemInfo { Type = "Block", MetaInfo = block } };
             obj.GetComponent<BagItem>().Container.Current = item;
             obj.GetComponent<BagItem>().Container.name = "Block-" + type;
             obj.GetComponent<BagItem>().Count.Item = item;
@@ -66,7 +62,7 @@ public class BagItem : YcBehaviour
         {
             if (tmp[0] == "Animal")
             {
-                i = new AnimalItem { Info = new Item.ItemInfo(type: tmp[0],metaInfoStr: tmp[1])};
+                i = new AnimalItem { Info = new Item.ItemInfo { Type = tmp[0], MetaInfoStr = tmp[1] }};
             }
 
             else if (tmp[0] == "Plant")
@@ -79,7 +75,7 @@ public class BagItem : YcBehaviour
 							});
                 if (plant != null)
                 {
-                    i = new PlantItem {Info = new Item.ItemInfo(type: tmp[0], metaInfo: plant.Id,metaInfoStr: tmp[1])};
+                    i = new PlantItem {Info = new Item.ItemInfo { Type = tmp[0], MetaInfo = plant.Id, MetaInfoStr = tmp[1] }};
                 }
             }
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using Libs;
 using Libs.Unity.Attributes;
 using MyDebuger;
-using Voxel.Module.Achievement;
 
 public class AchievementCell : Libs.YcBehaviour
 {

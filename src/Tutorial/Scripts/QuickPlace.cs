@@ -30,7 +30,7 @@ public class QuickPlace : TutorialStep
         Finish();
     }
     
-    public override void Finish(bool delay)
+    public override void Finish(bool delay = true)
     {
         BuildingManager.Limit = null;
         FastBuild.Free = false;

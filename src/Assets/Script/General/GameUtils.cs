@@ -7,7 +7,7 @@ namespace Voxel.World
 {
     public static class GameUtils
     {
-        public static Vector3i ToWorldPosition(Vector3 position)
+        public static Vector3i ToWorldPosition(this Vector3 position)
         {
             return new Vector3i(
                 Mathf.FloorToInt(position.x),
@@ -15,7 +15,7 @@ namespace Voxel.World
                 Mathf.FloorToInt(position.z));
         }
 
-        public static Vector3i ObjectToWorld(Vector3 position)
+        public static Vector3i ObjectToWorld(this Vector3 position)
         {
             return new Vector3i(
                 Mathf.RoundToInt(position.x),
@@ -23,14 +23,14 @@ namespace Voxel.World
                 Mathf.RoundToInt(position.z));
         }
 
-        public static Vector2i ToChunkPos(Vector3i pos)
+        public static Vector2i ToChunkPos(this Vector3i pos)
         {
             return new Vector2i(
                 (pos.x - (((Config.ChunkX + (pos.x % Config.ChunkX)) % Config.ChunkX)) ),
                 (pos.z - (Config.ChunkZ + (pos.z % Config.ChunkZ)) % Config.ChunkZ));
         }
 
-        public static Vector3 ToBlockCenter(Vector3i position)
+        public static Vector3 ToBlockCenter(this Vector3i position)
         {
             return (Vector3) position + new Vector3(0.5f, 0.5f, 0.5f);
         }

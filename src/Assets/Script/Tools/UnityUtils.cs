@@ -9,6 +9,7 @@ using Libs.Unity.Attributes;
 using UnityEngine;
 using System.Xml.Serialization;
 using Object = UnityEngine.Object;
+using Debug = UnityEngine.Debug;
 
 public static class UnityUtils
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Libs;
 using Libs.Unity.Attributes;
-using Libs.World;
 using MyDebuger;
 using UnityEngine;
 using Voxel.Math;

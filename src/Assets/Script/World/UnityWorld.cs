@@ -5,15 +5,12 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Libs;
 using Libs.Unity.Attributes;
-using Libs.Unity.Rx;
-using Libs.World;
 using MyDebuger;
 using UnityEngine;
 using Voxel.Math;
 using Voxel.Module.Building;
 using Voxel.World;
 using Voxel.World.Block;
-using Voxel.World.Chunk;
 
 [AddComponentMenu("Single/World")]
 public class UnityWorld : YcBehaviour

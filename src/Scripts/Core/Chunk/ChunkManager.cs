@@ -61,7 +61,7 @@ public class ChunkManager : MonoBehaviour
         }
         switch (cea.Type)
         {
-            case ChunkEvent.Created:
+            case ChunkEvent.ChunkCreated:
                 {
                     InstantiateChunk(cea.Chunk);
                     if (OnChunkCreated != null)
@@ -71,13 +71,13 @@ public class ChunkManager : MonoBehaviour
                     cloudManager.CreateCloud(cea.Chunk);
                     break;
                 }
-            case ChunkEvent.Ready:
+            case ChunkEvent.ChunkReady:
                 {
                     OnChunkReady(this, cea.Chunk);
                     break;
                 }
-            case ChunkEvent.Loaded: { break; }
-            case ChunkEvent.Removed:
+            case ChunkEvent.ChunkUpdate: { break; }
+            case ChunkEvent.ChunkRemove:
                 {
                      OnChunkRemoved(this, cea.Chunk);
                     try{

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Voxel.Module.Building;
 using Libs.Unity.Attributes;
-using Libs.Resource;
 using Voxel.Math;
 using System.Runtime.CompilerServices;
 using MyDebuger;

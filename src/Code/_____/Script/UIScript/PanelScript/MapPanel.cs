@@ -1,20 +1,11 @@
 using System.Linq;
 using UnityEngine;
-using Voxel.Generator;
 using Libs.Unity.Attributes;
 using Libs;
 using Voxel.Math;
-using Libs.DataStructure;
 using System;
-using Libs.StateMachine;
-using Libs.UI;
 using Voxel.World;
 using MyDebuger;
-using DebugCommands;
-using Libs.UI.Controls;
-using YcUnity;
-using UnityEngine.Internal;
-using Ui;
 
 public class MapPanel : YcPanel
 {

@@ -57,7 +57,7 @@ public class MapBuildingDisplayer : YcBehaviour
         boundSize = new Vector3(Mathf.Abs(boundSize.x), Mathf.Abs(boundSize.y), Mathf.Abs(boundSize.z));
         
         Vector3i center = GameUtils.ObjectToWorld(this.Position);
-        Chunk chunk = _world.World.GetChunk(center.x, center.y, center.z);
+        Voxel.World.Chunk chunk = _world.World.GetChunk(center.x, center.y, center.z);
         if (!chunk.Ready)
         {
             return;

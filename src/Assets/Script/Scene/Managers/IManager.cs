@@ -1,0 +1,6 @@
+namespace Voxel.World.Manager
+{
+    public interface IManager
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// A component that BuildingDisplayer keeps a reference to; nothing reads it.
+public class CubeGrid : MonoBehaviour
+{
+}
