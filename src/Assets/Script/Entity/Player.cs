@@ -18,8 +18,8 @@ public class Player : Actor
 
     // building placement radius, in steps of 25 blocks
     public float Area = 4;
-    // animals and villagers farther than this many chunks are culled
-    public int AnimalCullDist = 3;
+    // animals and villagers whose chunk is farther than this (blocks, between chunk origins) are culled
+    public int AnimalCullDist = 3 * Voxel.Config.ChunkX;
     public float RaycastDist = 8;
     // ExpMax = Level * ExpStep
     public int ExpStep = 100;
@@ -97,9 +97,8 @@ public class Player : Actor
     bool LoadActors()
     {
         var v = new Vector2(transform.position.x, transform.position.z);
-        var dist = AnimalCullDist * Voxel.Config.ChunkX;
-        ActorManager.LoadAnimal(v, dist);
-        ActorManager.LoadNpcs(v, dist);
+        ActorManager.LoadAnimal(v, AnimalCullDist);
+        ActorManager.LoadNpcs(v, AnimalCullDist);
         ActorManager.CreateAnimals(transform.position);
         return true;
     }

@@ -91,9 +91,15 @@ public class PlayerController : YcBehaviour
         velocity.y += _up;
 
         var from = transform.position;
-        if (Creature.Move(_world, transform, _player.collider.bounds, velocity, out _ground).y == 0)
+        var left = Creature.Move(_world, transform, _player.collider.bounds, velocity, out _ground);
+        if (left.y == 0)
         {
             _up = 0;
+        }
+        // walking into a step: hop onto it, as the animals do
+        if (_ground && !fly && (left.x != velocity.x || left.z != velocity.z))
+        {
+            _up = JumpSpeed;
         }
         var step = transform.position - from;
         step.y = 0;
