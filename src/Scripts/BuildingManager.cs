@@ -37,16 +37,6 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
         }
     }
 
-    [System.Serializable]
-    public class NamePair
-    {
-        public string Name;
-        public int Count;
-        public NamePair()
-        {
-        }
-    }
-
     public List<string> BuildingList;
 
     /* 存储建筑物信息 */
@@ -613,5 +603,16 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
             _buildingBuyDict[buildingName] = new NamePair { Name = buildingName, Count = 1 };
         }
         this.Save();
+    }
+}
+
+// Outside BuildingManager: Mono's XmlSerializer refuses a type nested in a class that is IEnumerable without Add.
+[System.Serializable]
+public class NamePair
+{
+    public string Name;
+    public int Count;
+    public NamePair()
+    {
     }
 }

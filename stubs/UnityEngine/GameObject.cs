@@ -45,7 +45,7 @@ namespace UnityEngine
 
         public bool activeInHierarchy
         {
-            get { return activeSelfFlag && !dying && (transform.parentT == null || transform.parentT.go.activeInHierarchy); }
+            get { return activeSelfFlag && !dying && ((object)transform.parentT == null || transform.parentT.go.activeInHierarchy); }
         }
 
         [Obsolete("use activeSelf/activeInHierarchy")]
@@ -166,7 +166,7 @@ namespace UnityEngine
             var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
             foreach (var go in Host.Objects.ToArray())
             {
-                if (go.name != parts[0] || !go.activeInHierarchy || rooted && go.transform.parentT != null) continue;
+                if (go.name != parts[0] || !go.activeInHierarchy || rooted && (object)go.transform.parentT != null) continue;
                 var found = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
                 if (found != null && found.go.activeInHierarchy) return found.go;
             }

@@ -120,11 +120,11 @@ namespace UnityEngine
         {
             foreach (var go in Objects.ToArray())
             {
-                if (go.keep && !go.destroyed && go.transform.parentT != null && !go.transform.root.go.keep) go.transform.parent = null;
+                if (go.keep && !go.destroyed && (object)go.transform.parentT != null && !go.transform.root.go.keep) go.transform.parent = null;
             }
             foreach (var go in Objects.ToArray())
             {
-                if (!go.destroyed && go.transform.parentT == null && !go.keep && !go.prefab) DestroyNow(go);
+                if (!go.destroyed && (object)go.transform.parentT == null && !go.keep && !go.prefab) DestroyNow(go);
             }
             FlushDestroys();
             Time.LevelLoaded();
@@ -139,7 +139,7 @@ namespace UnityEngine
         {
             foreach (var go in Objects.ToArray())
             {
-                if (go.transform.parentT == null) DestroyNow(go);
+                if ((object)go.transform.parentT == null) DestroyNow(go);
             }
             FlushDestroys();
         }
@@ -230,7 +230,7 @@ namespace UnityEngine
                 go.dying = true;
                 if (active) Deactivate(go);
                 DestroyTree(go);
-                if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
+                if ((object)go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
                 return;
             }
             var b = o as MonoBehaviour;

@@ -28,7 +28,7 @@ namespace UnityEngine
                 var pos = position;
                 var rot = rotation;
                 var scale = lossyScale;
-                if (parentT != null) parentT.children.Remove(this);
+                if ((object)parentT != null) parentT.children.Remove(this);
                 parentT = value;
                 if (value != null) value.children.Add(this);
                 position = pos;
@@ -47,14 +47,14 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentT == null ? localPosition : parentT.TransformPoint(localPosition); }
-            set { localPosition = parentT == null ? value : parentT.InverseTransformPoint(value); }
+            get { return (object)parentT == null ? localPosition : parentT.TransformPoint(localPosition); }
+            set { localPosition = (object)parentT == null ? value : parentT.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return parentT == null ? localRotation : parentT.rotation * localRotation; }
-            set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
+            get { return (object)parentT == null ? localRotation : parentT.rotation * localRotation; }
+            set { localRotation = (object)parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
 
         public Vector3 eulerAngles
@@ -65,7 +65,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale
         {
-            get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); }
+            get { return (object)parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); }
         }
 
         public Vector3 forward
@@ -75,7 +75,7 @@ namespace UnityEngine
 
         public Transform root
         {
-            get { return parentT == null ? this : parentT.root; }
+            get { return (object)parentT == null ? this : parentT.root; }
         }
 
         public int childCount
@@ -108,12 +108,12 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 position)
         {
             var p = localRotation * Vector3.Scale(localScale, position) + localPosition;
-            return parentT == null ? p : parentT.TransformPoint(p);
+            return (object)parentT == null ? p : parentT.TransformPoint(p);
         }
 
         public Vector3 InverseTransformPoint(Vector3 position)
         {
-            if (parentT != null) position = parentT.InverseTransformPoint(position);
+            if ((object)parentT != null) position = parentT.InverseTransformPoint(position);
             var p = Quaternion.Inverse(localRotation) * (position - localPosition);
             return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
         }
