@@ -76,6 +76,7 @@ namespace Play
                 prefabs.Meshes = Add<NativeMesh>(_root, "NativeMesh");
                 prefabs.Plants = new List<PrefabManager.Plant> { new PrefabManager.Plant { Id = 80, Name = "xianhua" }, new PrefabManager.Plant { Id = 81, Name = "guanmu" } };
                 var clouds = Add<CloudManager>(_root, "Clouds");
+                clouds.Threshold = 0.5f;
                 clouds.CloudPrefab = Prefab("Cloud");
                 clouds.CloudPrefab.AddComponent<Cloud>();
                 Renderer(clouds.CloudPrefab.transform);
@@ -193,7 +194,8 @@ namespace Play
                 Button<CameraChange>(_hud, "CameraChange", "视角");
                 Button<RemoveButton>(_hud, "Remove", "移除");
                 Button(_hud, "Home", "主页", _world.LoadScene);
-                Button<PanelBack>(_hud, "Back", "返回");
+                // The back button (Android's back key) stays outside GameMain, which an open panel hides.
+                Button<PanelBack>(_ui, "Back", "返回");
                 var states = Add<MoveStateShowHide>(_hud, "MoveState");
                 states.List = new[]
                 {
@@ -253,6 +255,9 @@ namespace Play
                 notify.fotifyContext = Label(notify.transform, "Label");
                 Label<SavingNotify>(_hud, "Saving", "保存中...");
                 Add<UIAd>(_hud, "Ad").Ad = new Rect(0, 0, 320, 50);
+                // The "more games" button: its Start sets up the Platform (ads, analytics) and hides it.
+                Sprite(_hud, "MoreGame", "moregame");
+                Button<MoreGame>(_hud, "MoreGame", "更多游戏");
                 Label<GameLoading>(_ui, "GameLoading", "加载中...");
             }
 
@@ -634,7 +639,7 @@ namespace Play
                 Renderer(go.transform);
                 animal.Sound = Clip(name);
                 animal.Idle = new Animal.IdleTask { Anim = Anim("idle") };
-                animal.Walk = new Animal.WalkTask { Anim = Anim("walk"), Speed = 1 };
+                animal.Walk = new Animal.WalkTask { Anim = Anim("walk"), Speed = 1, RotSpeed = 8, JumpSpeed = 5.5f };
                 animal.Interact = new Animal.InteractTask { Anim = Anim("interact") };
                 return go;
             }
@@ -655,7 +660,7 @@ namespace Play
                 person.leg = Skin(model, "Leg");
                 person.bodys = person.heads = person.legs = new Texture[] { new Texture2D(1, 1) };
                 person.Idle = new AiPerson.IdleTask { Anim = Anim("idle") };
-                person.Walk = new AiPerson.WalkTask { Anim = Anim("walk"), Speed = 1 };
+                person.Walk = new AiPerson.WalkTask { Anim = Anim("walk"), Speed = 1, RotSpeed = 8, JumpSpeed = 5.5f };
                 person.Interact = new AiPerson.InteractTask { Anims = new[] { Anim("wave") } };
                 return go;
             }

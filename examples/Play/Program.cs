@@ -98,19 +98,27 @@ namespace Play
             }
         }
 
-        // One finger, as NGUI reports it to go: pressed at pos, moved by move over steps frames, held hold frames, lifted.
+        // One finger, as NGUI reports it to go in the Update of the coming frames: pressed at pos, moved by move over steps
+        // frames, held hold frames, lifted in the frame that runs next.
         public static void Touch(GameObject go, Vector2 pos, Vector2 move, int steps, int hold)
         {
-            Input.SetTouchCount(1);
-            UICamera.ProcessTouch(0, go, pos, true, false);
+            Host.Input(() =>
+            {
+                Input.SetTouchCount(1);
+                UICamera.ProcessTouch(0, go, pos, true, false);
+            });
             for (var i = 1; i <= steps; i++)
             {
                 Host.Frame();
-                UICamera.ProcessTouch(0, go, pos + move * i / steps, false, false);
+                var at = pos + move * i / steps;
+                Host.Input(() => UICamera.ProcessTouch(0, go, at, false, false));
             }
             Frames(hold);
-            UICamera.ProcessTouch(0, go, pos + move, false, true);
-            Input.SetTouchCount(0);
+            Host.Input(() =>
+            {
+                UICamera.ProcessTouch(0, go, pos + move, false, true);
+                Input.SetTouchCount(0);
+            });
         }
 
         // What a finger on the world touches: the map when it is open, else the input controller behind the HUD.

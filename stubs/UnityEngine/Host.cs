@@ -17,6 +17,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         internal static readonly List<Object> Doomed = new List<Object>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly Queue<Action> input = new Queue<Action>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static bool inFrame, quitPending;
         static string pendingLevel;
@@ -37,16 +38,20 @@ namespace UnityEngine
             return new GameObject(name) { activeSelfFlag = false, prefab = true };
         }
 
-        // One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys, a requested level load or quit.
+        // One frame: Start, FixedUpdate, trigger messages, the host's input (what it enables starts, but gets Update the next frame), Update, coroutines, LateUpdate, end-of-frame coroutines, destroys, a requested level load or quit.
         public static void Frame()
         {
             Time.Advance();
             inFrame = true;
             RunStarts();
             Run("FixedUpdate");
+            Physics.SendTriggers();
             Resume(Coroutine.Phase.Fixed);
             RunStarts();
-            Run("Update");
+            var updating = Behaviours.Where(b => b.started && b.onEnableCalled).ToArray();
+            while (input.Count > 0) input.Dequeue()();
+            RunStarts();
+            Run("Update", updating);
             Resume(Coroutine.Phase.Update);
             Run("LateUpdate");
             Resume(Coroutine.Phase.EndOfFrame);
@@ -65,6 +70,12 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
+        // The host's input for the next frame, handled in its Update phase, as NGUI's UICamera.Update does.
+        public static void Input(Action handle)
+        {
+            input.Enqueue(handle);
+        }
+
         // Destroys every object (no OnApplicationQuit) and forgets time, scenes and the log callback, so a test starts clean.
         public static void Reset()
         {
@@ -73,6 +84,7 @@ namespace UnityEngine
             Behaviours.Clear();
             Coroutines.Clear();
             scenes.Clear();
+            input.Clear();
             pendingLevel = null;
             pendingOp = null;
             quitPending = HasQuit = false;
@@ -155,9 +167,9 @@ namespace UnityEngine
             }
         }
 
-        static void Run(string message)
+        static void Run(string message, MonoBehaviour[] among = null)
         {
-            foreach (var b in Behaviours.ToArray())
+            foreach (var b in among ?? Behaviours.ToArray())
             {
                 if (b.started && b.onEnableCalled && !b.destroyed) Call(b, message);
             }

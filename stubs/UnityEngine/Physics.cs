@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): physics queries (Physics, Collider, BoxCollider, SphereCollider,
-// Rigidbody, RaycastHit, LayerMask, Collision) against the world-axis bounds of colliders; no dynamics.
+// Rigidbody, RaycastHit, LayerMask, Collision) against the world-axis bounds of colliders, and OnTriggerStay; no dynamics.
 using System;
 using System.Collections.Generic;
 
@@ -175,6 +175,36 @@ namespace UnityEngine
                 }
             }
             return result.ToArray();
+        }
+
+        // After each physics step: OnTriggerStay to both objects of every overlapping pair where one collider is a trigger
+        // and one has a rigidbody (on its object or above); colliders of the same rigidbody never meet.
+        internal static void SendTriggers()
+        {
+            List<Collider> all = new List<Collider>(Colliders(-1));
+            List<Bounds> boxes = all.ConvertAll(c => c.bounds);
+            List<Rigidbody> bodies = all.ConvertAll(Body);
+            for (int i = 0; i < all.Count; i++)
+            {
+                for (int j = 0; j < all.Count && all[i].isTrigger; j++)
+                {
+                    if (j != i && (!all[j].isTrigger || j > i) && bodies[i] != bodies[j] && boxes[i].Intersects(boxes[j]))
+                    {
+                        all[i].gameObject.SendMessage("OnTriggerStay", all[j], SendMessageOptions.DontRequireReceiver);
+                        all[j].gameObject.SendMessage("OnTriggerStay", all[i], SendMessageOptions.DontRequireReceiver);
+                    }
+                }
+            }
+        }
+
+        private static Rigidbody Body(Collider c)
+        {
+            Transform t = c.transform;
+            while (t != null && t.GetComponent<Rigidbody>() == null)
+            {
+                t = t.parent;
+            }
+            return t != null ? t.GetComponent<Rigidbody>() : null;
         }
 
         // The outward normal of the box face that the point lies on.

@@ -46,7 +46,7 @@ public class BlockRay
 
     public static bool RaycastEmpty(Ray ray, out Vector3i block, float distance, bool ignoreTrigger = false)
     {
-        bool collision = true;
+        bool collision = false;
         Vector3 resultBlock = new Vector3();
 
         VoxelRaycast.Raycast(ray, distance, (b, face) =>

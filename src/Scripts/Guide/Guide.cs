@@ -195,7 +195,7 @@ public class Guide : Libs.YcBehaviour {
             yield return new WaitForEndOfFrame();
 
             var p = GameUtils.ObjectToWorld(Player.transform.position);
-            Target.transform.position = new Vector3(p.x, 2.5f, p.z) + Offset;
+            Target.GetComponent<CubeSelector>().Position = (new Vector3(p.x, 2.5f, p.z) + Offset).ToWorldPosition();
 
             while (true) {
                 Camera.LookAt(Target.GetComponent<Collider>().bounds.center);
@@ -209,7 +209,7 @@ public class Guide : Libs.YcBehaviour {
             Place.SetActiveRecursively(false);
             stepName = "RemoveBlock";
             Remove.SetActiveRecursively(true);
-            Target.transform.position += Vector3.up;
+            Target.GetComponent<CubeSelector>().Position += Vector3i.Up;
             World.OnBlockRemoved += OnBlockRemoved;
             while (true) {
                 Camera.LookAt(Target.GetComponent<Collider>().bounds.center);

@@ -2,6 +2,7 @@ using System;
 using Libs;
 using Libs.Unity.Attributes;
 using UnityEngine;
+using Voxel.World;
 
 // Moves the player from the joystick, relative to the camera: walking, running, jumping and flying over the world.
 [RequireComponent(typeof(Player))]
@@ -90,6 +91,13 @@ public class PlayerController : YcBehaviour
         }
         velocity.y += _up;
 
+        // put into a solid cell (a teleport), it is pushed up out of it, as the physics engine would
+        var box = _player.collider.bounds;
+        var feet = GameUtils.ToWorldPosition(new Vector3(box.center.x, box.min.y, box.center.z));
+        if ((_world.State[feet] & BlockState.Solid) != 0)
+        {
+            transform.position += Vector3.up * (feet.y + 1 - box.min.y);
+        }
         var from = transform.position;
         var left = Creature.Move(_world, transform, _player.collider.bounds, velocity, out _ground);
         if (left.y == 0)

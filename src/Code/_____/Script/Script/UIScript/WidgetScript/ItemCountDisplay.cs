@@ -93,6 +93,11 @@ public class ItemCountDisplay : YcBehaviour
             player.Backpack.BlockCountChanged += UpdateBlockCount;
             FocusUpdate();
         }
+        else if (Item != null && (Item.Info.Type == "Plant" || Item.Info.Type == "Animal"))
+        {
+            player.Backpack.ItemCountChanged += UpdateItemCount;
+            FocusUpdate();
+        }
         _beforeStart = false;
     }
 

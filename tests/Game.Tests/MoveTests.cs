@@ -1,0 +1,251 @@
+using System.Linq;
+using UnityEngine;
+using Voxel.Math;
+using Voxel.World;
+using Xunit;
+using MoveState = PlayerController.MoveState;
+
+namespace Game.Tests
+{
+    // J17 moving, J18 camera, J19 map and teleport, J20 animals and villagers.
+    public class MoveTests : GameRun
+    {
+        static bool Solid(Vector3i cell)
+        {
+            return (Get<UnityWorld>().State[cell] & BlockState.Solid) != 0;
+        }
+
+        // The cells that the bounds overlap, none of them solid.
+        static bool InAir(Bounds b)
+        {
+            for (var x = Mathf.FloorToInt(b.min.x + 0.01f); x <= Mathf.FloorToInt(b.max.x - 0.01f); x++)
+                for (var y = Mathf.FloorToInt(b.min.y + 0.01f); y <= Mathf.FloorToInt(b.max.y - 0.01f); y++)
+                    for (var z = Mathf.FloorToInt(b.min.z + 0.01f); z <= Mathf.FloorToInt(b.max.z - 0.01f); z++)
+                        if (Solid(new Vector3i(x, y, z)))
+                            return false;
+            return true;
+        }
+
+        // The y just above the top solid cell of a column.
+        static int Top(int x, int z)
+        {
+            var y = Voxel.Config.ChunkY - 1;
+            while (y > 0 && !Solid(new Vector3i(x, y, z)))
+            {
+                y--;
+            }
+            return y + 1;
+        }
+
+        static Animal[] Animals()
+        {
+            return Object.FindObjectsOfType(typeof(Animal)).Cast<Animal>().ToArray();
+        }
+
+        [Fact]
+        public void TheJoystickMovesThePlayerAndTheButtonsSwitchItsState()
+        {
+            Start();
+            var player = Get<Player>();
+            var controller = player.GetComponent<PlayerController>();
+            var from = player.transform.position;
+            Play("click Jump", "frames 3");
+            Assert.True(player.transform.position.y > from.y + 0.3f);
+
+            Play("frames 30", "joy 0 1 60");
+            // the camera looks along +z: the player walks that way over the hills, never inside a solid cell
+            Assert.True(player.transform.position.z > from.z + 2);
+            Assert.True(InAir(player.collider.bounds));
+
+            Play("click Fly");
+            Assert.Equal(MoveState.Fly, controller.State);
+            Assert.True(Shown("飞行中"));
+            Play("click Run");
+            Assert.Equal(MoveState.Run, controller.State);
+            Assert.True(Shown("奔跑中"));
+            Assert.False(Shown("飞行中"));
+            Play("click Run");
+            Assert.Equal(MoveState.Walk, controller.State);
+            Assert.False(Shown("奔跑中"));
+        }
+
+        [Fact]
+        public void ThePlayerStopsAtAWall()
+        {
+            Start();
+            var world = Get<UnityWorld>();
+            var player = Get<Player>();
+            var ground = Top(0, 0);
+            for (var x = -2; x <= 2; x++)
+                for (var y = ground - 3; y < ground + 6; y++)
+                    world.AddBlock(new Vector3i(x, y, 2), 3);
+            Play("joy 0 1 45");
+            var box = player.collider.bounds;
+            Assert.True(box.max.z > 1.9f && box.max.z <= 2);
+            Assert.True(InAir(box));
+        }
+
+        [Fact]
+        public void RunningIsTwiceAsFastAsWalking()
+        {
+            Start();
+            var player = Get<Player>();
+            var start = new Vector3(0.5f, 120, 0.5f);
+            var walked = new float[2];
+            for (var i = 0; i < 2; i++)
+            {
+                // high in the air nothing is in the way
+                player.transform.position = start;
+                Play("joy 0 1 10");
+                walked[i] = player.transform.position.z - start.z;
+                if (i == 0)
+                {
+                    Play("click Run");
+                }
+            }
+            Assert.Equal(MoveState.Run, player.GetComponent<PlayerController>().State);
+            Assert.True(walked[0] > 1);
+            Assert.Equal(2 * walked[0], walked[1], 3);
+        }
+
+        [Fact]
+        public void DraggingOrbitsTheCameraAndTheViewSwitchIsToastedAndSaved()
+        {
+            Start();
+            var camera = Get<PersonCamera>();
+            var look = camera.transform.forward;
+            Play("drag 640 360 200 0 10");
+            Assert.True((look - camera.transform.forward).magnitude > 0.1f);
+
+            Assert.True(camera.FirstPerson);
+            Play("click CameraChange");
+            Assert.False(camera.FirstPerson);
+            Assert.True(Shown("切换到第二人称视图"));
+            Assert.Equal(0, PlayerPrefs.GetInt("FirstPerson"));
+            Assert.True(camera.SelfBody.activeSelf);
+            Play("frames 70");
+            Assert.False(Shown("切换到第二人称视图"));
+        }
+
+        [Fact]
+        public void TheThirdPersonViewComesBackAfterARestart()
+        {
+            Start();
+            Play("click CameraChange");
+            Restart();
+            var camera = Get<PersonCamera>();
+            var input = Get<InputControllor>();
+            Assert.False(camera.FirstPerson);
+            Assert.True(camera.SelfBody.activeSelf);
+            Assert.Equal(camera.thridPersonDistance + Get<Player>().RaycastDist, input.RaycastDist);
+            Play("click CameraChange");
+            Assert.True(camera.FirstPerson);
+            Assert.True(Shown("切换到第一人称视图"));
+            Assert.False(camera.SelfBody.activeSelf);
+            Assert.Equal(Get<Player>().RaycastDist, input.RaycastDist);
+        }
+
+        [Fact]
+        public void TheMapPicksATargetAndTeleportingThereCostsGold()
+        {
+            Start();
+            var player = Get<Player>();
+            player.Backpack.Gold = 5000;
+            Play("click MapButton", "tap 640 360", "frames 1");
+            var map = Get<MapPanel>();
+            var hint = map.Hint.transform.position;
+            Assert.True(map.Hint.activeSelf, "hint " + hint + " " + map.Hint.activeSelf + " ui " + Get<MapTouch>().HintUI.activeSelf + " center " + map.Center.transform.position + " cam " + map.MapCamera.transform.position + " vis " + Get<MapCamera>().CheckVisible(hint) + " idx " + string.Join(",", Get<ChunkManager>().Index.Where(kv => kv.Key.x == 16 && kv.Key.y == 0).Select(kv => kv.Key + ":" + kv.Value.IsAlive + ":" + (kv.Value.Target as Chunk).gameObject.active + ":" + (kv.Value.Target as Chunk).Data.Ready + ":" + (kv.Value.Target as Chunk).Lock).ToArray()) + " n " + Get<ChunkManager>().Index.Count + " act " + Object.FindObjectsOfType(typeof(Chunk)).Length);
+            var cost = int.Parse(map.CostLabel.text.Split(' ').Last());
+            Assert.True(cost >= 100);
+
+            Play("click Go");
+            Assert.False(map.gameObject.activeSelf);
+            Assert.Equal(5000 - cost, player.Backpack.Gold);
+            Assert.Equal(1, PlayerPrefs.GetInt("TransportNum"));
+            Play("frames 30");
+            Assert.Equal(hint.x, player.transform.position.x);
+            Assert.Equal(hint.z, player.transform.position.z);
+            Assert.True(InAir(player.collider.bounds));
+
+            Play("click MapButton", "click BackHome", "frames 30");
+            Assert.False(map.gameObject.activeSelf);
+            Assert.Equal(new Vector2(0, 0), new Vector2(player.transform.position.x, player.transform.position.z));
+            Assert.Equal(Top(0, 0), player.collider.bounds.min.y, 2);
+        }
+
+        [Fact]
+        public void TeleportingWithoutEnoughGoldOpensTheGoldShop()
+        {
+            Start();
+            var player = Get<Player>();
+            var at = player.transform.position;
+            Play("click MapButton", "tap 640 360", "click Go");
+            Assert.Equal(0, player.Backpack.Gold);
+            Assert.Equal(at, player.transform.position);
+            Assert.True(Get<ShopPanel>().Coin.gameObject.activeInHierarchy);
+            Assert.Equal(0, PlayerPrefs.GetInt("TransportNum"));
+        }
+
+        [Fact]
+        public void AnimalsSpawnOnTheGroundWanderAndCountTaps()
+        {
+            Start("game", 150);
+            var animals = Animals();
+            Assert.NotEmpty(animals);
+            Assert.NotEmpty(Object.FindObjectsOfType(typeof(AiPerson)));
+            var world = Get<UnityWorld>();
+            foreach (var animal in animals)
+            {
+                Assert.True(world.Chunk[animal.CurrentChunk].Ready);
+                // it turns, so its bounds are not square: the cell at its feet
+                var b = animal.collider.bounds;
+                var feet = GameUtils.ToWorldPosition(new Vector3(b.center.x, b.min.y + 0.5f, b.center.z));
+                Assert.True(!Solid(feet) && Solid(feet - Vector3i.Up), animal.name + " " + animal.transform.position + " " + feet + " " + Solid(feet) + " v " + animal.rigidbody.velocity + " " + Time.time + " " + animal.transform.eulerAngles);
+            }
+
+            // each idles a few seconds, then walks a few blocks
+            var from = animals.Select(a => a.transform.position).ToArray();
+            System.Func<bool> walked = () => animals.Where((a, k) => Mathf.Abs(a.transform.position.x - from[k].x) + Mathf.Abs(a.transform.position.z - from[k].z) > 1).Any();
+            for (var i = 0; i < 30 && !walked(); i++)
+            {
+                Play("frames 10");
+            }
+            Assert.True(walked(), "walk " + string.Join(" | ", animals.Select(a => a.name + " " + a.transform.position + " t " + a.Walk.Target + " fw " + a.transform.forward + " act " + a.gameObject.activeInHierarchy).ToArray()));
+
+            // one animal in front of the player: a tap on it counts for the daily quest
+            var target = animals[0];
+            target.transform.position = new Vector3(0.5f, Top(0, 1) + 0.5f, 1.5f);
+            var point = Camera.main.WorldToScreenPoint(target.collider.bounds.center);
+            var log = new System.Collections.Generic.List<string>();
+            Application.RegisterLogCallback((c, st, t) => log.Add(c));
+            var hits = string.Join(";", Physics.RaycastAll(Camera.main.ScreenPointToRay(point), 8, Get<InputControllor>().Layers).OrderBy(h => h.distance).Select(h => h.collider.name + "/" + h.distance + "/" + h.collider.bounds).ToArray());
+            Play(string.Format("tap {0} {1}", point.x, point.y));
+            Assert.True(1 == PlayerPrefs.GetInt("InteractiveNum"), "tap " + point + " " + target.transform.position + " act " + target.gameObject.activeInHierarchy + " cam " + Camera.main.transform.position + " fw " + Camera.main.transform.forward + " hits " + hits + " cube " + Get<CubeSelector>().transform.position + " after " + string.Join(";", ((RaycastHit[])typeof(InputControllor).GetField("raycastHits", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Get<InputControllor>()) ?? new RaycastHit[0]).Select(h => h.collider.name + "/" + h.distance).ToArray()) + " log " + string.Join("\n", log.ToArray()));
+        }
+
+        [Fact]
+        public void AnimalsAndVillagersAreCulledBeyondThreeChunks()
+        {
+            Start("game", 120);
+            var player = Get<Player>();
+            Assert.Equal(48, player.AnimalCullDist);
+            var animal = Animals()[0];
+            var villager = Get<AiPerson>();
+            foreach (var creature in new Creature[] { animal, villager })
+            {
+                creature.transform.position = new Vector3(48.5f, Top(48, 0) + 0.5f, 0.5f);
+            }
+            Play("frames 2");
+            Assert.True(animal.gameObject.activeInHierarchy);
+            Assert.True(villager.gameObject.activeInHierarchy);
+            foreach (var creature in new Creature[] { animal, villager })
+            {
+                creature.transform.position = new Vector3(64.5f, Top(64, 0) + 0.5f, 0.5f);
+            }
+            Play("frames 2");
+            Assert.False(animal.gameObject.activeInHierarchy);
+            Assert.False(villager.gameObject.activeInHierarchy);
+            Assert.Equal(Get<GameObjectManager>().transform, animal.transform.parent.parent);
+        }
+    }
+}
