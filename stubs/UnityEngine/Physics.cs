@@ -177,8 +177,8 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        // After each physics step: OnTriggerStay to both objects of every overlapping pair where one collider is a trigger
-        // and one has a rigidbody (on its object or above); colliders of the same rigidbody never meet.
+        // After each physics step: OnTriggerStay to both objects of every overlapping pair of a trigger and a collider that
+        // is not one, where one has a rigidbody (on its object or above); colliders of the same rigidbody never meet.
         internal static void SendTriggers()
         {
             List<Collider> all = new List<Collider>(Colliders(-1));
@@ -188,7 +188,7 @@ namespace UnityEngine
             {
                 for (int j = 0; j < all.Count && all[i].isTrigger; j++)
                 {
-                    if (j != i && (!all[j].isTrigger || j > i) && bodies[i] != bodies[j] && boxes[i].Intersects(boxes[j]))
+                    if (!all[j].isTrigger && bodies[i] != bodies[j] && boxes[i].Intersects(boxes[j]))
                     {
                         all[i].gameObject.SendMessage("OnTriggerStay", all[j], SendMessageOptions.DontRequireReceiver);
                         all[j].gameObject.SendMessage("OnTriggerStay", all[i], SendMessageOptions.DontRequireReceiver);

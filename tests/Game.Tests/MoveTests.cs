@@ -121,7 +121,7 @@ namespace Game.Tests
             Play("click CameraChange");
             Assert.False(camera.FirstPerson);
             Assert.True(Shown("切换到第二人称视图"));
-            Assert.Equal(0, PlayerPrefs.GetInt("FirstPerson"));
+            Assert.Equal(0, PlayerPrefs.GetInt("FirstPerson", 1));
             Assert.True(camera.SelfBody.activeSelf);
             Play("frames 70");
             Assert.False(Shown("切换到第二人称视图"));
@@ -154,7 +154,7 @@ namespace Game.Tests
             Play("click MapButton", "tap 640 360", "frames 1");
             var map = Get<MapPanel>();
             var hint = map.Hint.transform.position;
-            Assert.True(map.Hint.activeSelf, "hint " + hint + " " + map.Hint.activeSelf + " ui " + Get<MapTouch>().HintUI.activeSelf + " center " + map.Center.transform.position + " cam " + map.MapCamera.transform.position + " vis " + Get<MapCamera>().CheckVisible(hint) + " idx " + string.Join(",", Get<ChunkManager>().Index.Where(kv => kv.Key.x == 16 && kv.Key.y == 0).Select(kv => kv.Key + ":" + kv.Value.IsAlive + ":" + (kv.Value.Target as Chunk).gameObject.active + ":" + (kv.Value.Target as Chunk).Data.Ready + ":" + (kv.Value.Target as Chunk).Lock).ToArray()) + " n " + Get<ChunkManager>().Index.Count + " act " + Object.FindObjectsOfType(typeof(Chunk)).Length);
+            Assert.True(map.Hint.activeSelf);
             var cost = int.Parse(map.CostLabel.text.Split(' ').Last());
             Assert.True(cost >= 100);
 
@@ -187,7 +187,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnimalsSpawnOnTheGroundWanderAndCountTaps()
+        public void AnimalsSpawnWanderCountTapsAndAreCulledFar()
         {
             Start("game", 150);
             var animals = Animals();
@@ -200,7 +200,8 @@ namespace Game.Tests
                 // it turns, so its bounds are not square: the cell at its feet
                 var b = animal.collider.bounds;
                 var feet = GameUtils.ToWorldPosition(new Vector3(b.center.x, b.min.y + 0.5f, b.center.z));
-                Assert.True(!Solid(feet) && Solid(feet - Vector3i.Up), animal.name + " " + animal.transform.position + " " + feet + " " + Solid(feet) + " v " + animal.rigidbody.velocity + " " + Time.time + " " + animal.transform.eulerAngles);
+                Assert.False(Solid(feet));
+                Assert.True(Solid(feet - Vector3i.Up));
             }
 
             // each idles a few seconds, then walks a few blocks
@@ -210,42 +211,32 @@ namespace Game.Tests
             {
                 Play("frames 10");
             }
-            Assert.True(walked(), "walk " + string.Join(" | ", animals.Select(a => a.name + " " + a.transform.position + " t " + a.Walk.Target + " fw " + a.transform.forward + " act " + a.gameObject.activeInHierarchy).ToArray()));
+            Assert.True(walked());
 
-            // one animal in front of the player: a tap on it counts for the daily quest
+            // one animal on the ground where the player looks: a tap on it counts for the daily quest
             var target = animals[0];
-            target.transform.position = new Vector3(0.5f, Top(0, 1) + 0.5f, 1.5f);
+            var look = Camera.main.ScreenPointToRay(new Vector3(640, 360));
+            Vector3i ground;
+            Assert.True(BlockRay.Raycast(look, out ground, 8));
+            target.transform.position = GameUtils.ToBlockCenter(ground + Vector3i.Up);
             var point = Camera.main.WorldToScreenPoint(target.collider.bounds.center);
-            var log = new System.Collections.Generic.List<string>();
-            Application.RegisterLogCallback((c, st, t) => log.Add(c));
-            var hits = string.Join(";", Physics.RaycastAll(Camera.main.ScreenPointToRay(point), 8, Get<InputControllor>().Layers).OrderBy(h => h.distance).Select(h => h.collider.name + "/" + h.distance + "/" + h.collider.bounds).ToArray());
             Play(string.Format("tap {0} {1}", point.x, point.y));
-            Assert.True(1 == PlayerPrefs.GetInt("InteractiveNum"), "tap " + point + " " + target.transform.position + " act " + target.gameObject.activeInHierarchy + " cam " + Camera.main.transform.position + " fw " + Camera.main.transform.forward + " hits " + hits + " cube " + Get<CubeSelector>().transform.position + " after " + string.Join(";", ((RaycastHit[])typeof(InputControllor).GetField("raycastHits", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Get<InputControllor>()) ?? new RaycastHit[0]).Select(h => h.collider.name + "/" + h.distance).ToArray()) + " log " + string.Join("\n", log.ToArray()));
-        }
+            Assert.Equal(1, PlayerPrefs.GetInt("InteractiveNum"));
 
-        [Fact]
-        public void AnimalsAndVillagersAreCulledBeyondThreeChunks()
-        {
-            Start("game", 120);
-            var player = Get<Player>();
-            Assert.Equal(48, player.AnimalCullDist);
-            var animal = Animals()[0];
+            // culled when their chunk is more than 48 blocks (3 chunks) from the player's
+            Assert.Equal(48, Get<Player>().AnimalCullDist);
             var villager = Get<AiPerson>();
-            foreach (var creature in new Creature[] { animal, villager })
+            var creatures = new Creature[] { target, villager };
+            foreach (var x in new[] { 48, 64 })
             {
-                creature.transform.position = new Vector3(48.5f, Top(48, 0) + 0.5f, 0.5f);
+                foreach (var creature in creatures)
+                {
+                    creature.transform.position = new Vector3(x + 0.5f, Top(x, 0) + 0.5f, 0.5f);
+                }
+                Play("frames 2");
+                Assert.All(creatures, c => Assert.Equal(x == 48, c.gameObject.activeInHierarchy));
             }
-            Play("frames 2");
-            Assert.True(animal.gameObject.activeInHierarchy);
-            Assert.True(villager.gameObject.activeInHierarchy);
-            foreach (var creature in new Creature[] { animal, villager })
-            {
-                creature.transform.position = new Vector3(64.5f, Top(64, 0) + 0.5f, 0.5f);
-            }
-            Play("frames 2");
-            Assert.False(animal.gameObject.activeInHierarchy);
-            Assert.False(villager.gameObject.activeInHierarchy);
-            Assert.Equal(Get<GameObjectManager>().transform, animal.transform.parent.parent);
+            Assert.Equal(Get<GameObjectManager>().transform, target.transform.parent.parent);
         }
     }
 }
