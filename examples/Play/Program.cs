@@ -99,7 +99,7 @@ namespace Play
         }
 
         // One finger, as NGUI reports it to go in the Update of the coming frames: pressed at pos, moved by move over steps
-        // frames, held hold frames, lifted in the frame that runs next.
+        // frames, held still hold frames (NGUI processes a touch every frame), lifted in the frame that runs next.
         public static void Touch(GameObject go, Vector2 pos, Vector2 move, int steps, int hold)
         {
             Host.Input(() =>
@@ -107,13 +107,12 @@ namespace Play
                 Input.SetTouchCount(1);
                 UICamera.ProcessTouch(0, go, pos, true, false);
             });
-            for (var i = 1; i <= steps; i++)
+            for (var i = 1; i <= steps + hold; i++)
             {
                 Host.Frame();
-                var at = pos + move * i / steps;
+                var at = pos + move * Math.Min(i, steps) / Math.Max(steps, 1);
                 Host.Input(() => UICamera.ProcessTouch(0, go, at, false, false));
             }
-            Frames(hold);
             Host.Input(() =>
             {
                 UICamera.ProcessTouch(0, go, pos + move, false, true);
