@@ -77,28 +77,22 @@ namespace Play
                 prefabs.Plants = new List<PrefabManager.Plant> { new PrefabManager.Plant { Id = 80, Name = "xianhua" }, new PrefabManager.Plant { Id = 81, Name = "guanmu" } };
                 var clouds = Add<CloudManager>(_root, "Clouds");
                 clouds.Threshold = 0.5f;
-                clouds.CloudPrefab = Prefab("Cloud");
+                clouds.CloudPrefab = Host.Prefab("Cloud");
                 clouds.CloudPrefab.AddComponent<Cloud>();
                 Renderer(clouds.CloudPrefab.transform);
                 var chunks = Add<ChunkManager>(_root, "Chunks");
                 chunks._world = _world;
                 chunks.cloudManager = clouds;
-                chunks.Prefab = ChunkPrefab();
+                var chunk = Host.Prefab("Chunk").AddComponent<Chunk>();
+                chunk.Opaque = Renderer(Obj(chunk.transform, "Opaque"));
+                chunk.AlphaTest = Renderer(Obj(chunk.transform, "AlphaTest"));
+                chunk.Transparent = Renderer(Obj(chunk.transform, "Transparent"));
+                chunks.Prefab = chunk.gameObject;
                 Add<RenderManager>(_root, "Render").BlockMaterials = new[] { Material(), Material(), Material() };
-                var block = Prefab("PhysicBlock");
+                var block = Host.Prefab("PhysicBlock");
                 block.layer = LayerMask.NameToLayer("Ground");
                 block.AddComponent<BoxCollider>();
                 Add<PhysicManager>(_root, "Physics").BlockProto = block;
-            }
-
-            static GameObject ChunkPrefab()
-            {
-                var go = Prefab("Chunk");
-                var chunk = go.AddComponent<Chunk>();
-                chunk.Opaque = Renderer(Obj(go.transform, "Opaque"));
-                chunk.AlphaTest = Renderer(Obj(go.transform, "AlphaTest"));
-                chunk.Transparent = Renderer(Obj(go.transform, "Transparent"));
-                return go;
             }
 
             void Managers()
@@ -121,12 +115,10 @@ namespace Play
                 var repertory = new BuildingRepertory { Buildings = infos };
                 var names = infos.Select(i => i.BuildingName).ToList();
                 _buildings = Add<BuildingManager>(_root, "Buildings");
-                _buildings.Csv = Text("Buildings.csv");
                 _buildings.BuildingList = names;
                 _buildings.Repertory = repertory;
                 _buildings.Hint = Renderer(Obj(_root, "Hint")).gameObject;
                 var list = Get<Buildings>(_buildings.transform);
-                list.Csv = _buildings.Csv;
                 list.BuildingList = names;
                 list.Repertory = repertory;
 
@@ -141,7 +133,7 @@ namespace Play
                 Get<InitQuest>(quests);
                 Get<PlayTime>(quests);
 
-                Add<Sounds>(_root, "Sounds").ClipList = new[] { "put_stone", "put_wood", "remove", "system_button", "system_money", "system_crystal" }.Select(Clip).ToList();
+                Add<Sounds>(_root, "Sounds").ClipList = new[] { "put_stone", "put_wood", "system_button", "system_money", "system_crystal" }.Select(Clip).ToList();
                 Add<AndroidListener>(_root, "Platform");
                 Add<Achievement>(_root, "Achievement");
             }
@@ -257,7 +249,7 @@ namespace Play
                 Add<UIAd>(_hud, "Ad").Ad = new Rect(0, 0, 320, 50);
                 // The "more games" button: its Start sets up the Platform (ads, analytics) and hides it.
                 Sprite(_hud, "MoreGame", "moregame");
-                Button<MoreGame>(_hud, "MoreGame", "更多游戏");
+                Button<MoreGame>(_hud, "MoreGame");
                 Label<GameLoading>(_ui, "GameLoading", "加载中...");
             }
 
@@ -305,13 +297,12 @@ namespace Play
                 {
                     var box = At(shop.Gem.transform, "BuyBox" + i);
                     var buy = Button(box, "Buy", i == 1 ? "免费" : "$" + i);
-                    var count = Label(box, "Count");
+                    // ShopPanel writes the free pack's count into its second label
+                    Label(box, "Count");
                     var pack = i - 1;
                     if (i == 1)
                     {
-                        var video = Get<BuyGem>(box);
-                        video.Button = buy;
-                        video.Label = count;
+                        Get<BuyGem>(box).Button = buy;
                     }
                     else
                     {
@@ -366,7 +357,6 @@ namespace Play
                 _finishView.ImgCoin = At(_finishView.transform, "Coin").gameObject;
                 _finishView.EarnCoin = Label(_finishView.ImgCoin.transform, "Label");
                 _finishView.ImgGem = At(_finishView.transform, "Gem").gameObject;
-                _finishView.EarnGem = Label(_finishView.ImgGem.transform, "Label");
                 _finishView.ImgXp = At(_finishView.transform, "Xp").gameObject;
                 _finishView.EarnXp = Label(_finishView.ImgXp.transform, "Label");
                 _finishView.FullAd = Add<UIFullAd>(_finishView.transform, "FullAd").gameObject;
@@ -596,7 +586,6 @@ namespace Play
                     if (i == 0)
                     {
                         var main = Get<ClaimMainQuestBtn>(claim.transform);
-                        main.dailyMission = missions;
                         main.backpack = backpack;
                         continue;
                     }
@@ -621,15 +610,9 @@ namespace Play
                 return _ui.GetComponentsInChildren<T>(true).First(c => name == null || c.name == name);
             }
 
-            // Prefabs: inactive templates kept by the engine; the game instantiates active copies.
-            static GameObject Prefab(string name)
-            {
-                return Host.Prefab(name);
-            }
-
             static GameObject AnimalPrefab(string name)
             {
-                var go = Prefab(name);
+                var go = Host.Prefab(name);
                 var animal = go.AddComponent<Animal>();
                 go.AddComponent<BoxCollider>();
                 go.AddComponent<InteractAble>();
@@ -646,7 +629,7 @@ namespace Play
 
             static GameObject VillagerPrefab()
             {
-                var go = Prefab("cunmin");
+                var go = Host.Prefab("cunmin");
                 var person = go.AddComponent<AiPerson>();
                 go.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1.8f, 0.6f);
                 go.AddComponent<InteractAble>();
@@ -668,7 +651,7 @@ namespace Play
             // A catalogue entry: icon, name, level, count, gain, lock and "new" marks; clicking it opens the detail.
             static GameObject NodePrefab()
             {
-                var go = Prefab("BuildingNode2");
+                var go = Host.Prefab("BuildingNode2");
                 var t = go.transform;
                 var node = go.AddComponent<BuildingNode>();
                 Get<UIWidget>(t);
@@ -688,7 +671,7 @@ namespace Play
             // A backpack slot: the item's icon and count; clicking it puts the item in the hand.
             static GameObject BagItemPrefab()
             {
-                var go = Prefab("BagItemContainer");
+                var go = Host.Prefab("BagItemContainer");
                 var item = go.AddComponent<BagItem>();
                 Button(go.transform, "");
                 Get<UIWidget>(go.transform);

@@ -71,7 +71,6 @@ namespace Play
                 var open = Step<OpenBuildingPanel>(t, "打开建筑清单");
                 open.Panel = _buildingPanel.gameObject;
                 var select = Step<SelectBuilding>(t, "选择车间");
-                select.Panel = _buildingPanel.gameObject;
                 select.UnlockLimit = true;
                 var place = Step<QuickPlace>(t, "快速建造车间");
                 place.BuildingButton = _buildingButton.gameObject;
@@ -80,7 +79,6 @@ namespace Play
                 put.BuildingPosition = new Vector3(24, 0, 12);
                 put.PlayerPosition = new Vector3(22, 4, 8);
                 var bag = Step<ShowBag>(t, "背包");
-                bag.Bag = _bag.gameObject;
                 bag.Label = bag.GetComponentsInChildren<UILabel>(true)[0];
                 bag.steps = _bag.GetComponentsInChildren<ItemFilter>(true).Select(f => f.Mark).ToArray();
                 bag.texts = new[] { "方块", "更多方块", "动物", "植物" };

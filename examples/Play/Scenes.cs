@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Runtime.Serialization;
 using UnityEngine;
 
@@ -49,7 +48,7 @@ namespace Play
             var test = Add<GpuTest>(root, "GpuTest");
             test.Decoder = test.gameObject.AddComponent<WebpDecoder>();
             test.Text = Label(ui, "Quality");
-            test.GPUTest = new Material(new Shader());
+            test.GPUTest = Material();
             root.gameObject.SetActive(true);
         }
 
@@ -93,12 +92,9 @@ namespace Play
         static Transform Obj(Transform parent, string name, bool active = true)
         {
             var go = new GameObject(name);
-            if (parent != null)
-            {
-                go.layer = parent.gameObject.layer;
-                go.transform.parent = parent;
-                go.transform.localPosition = Vector3.zero;
-            }
+            go.layer = parent.gameObject.layer;
+            go.transform.parent = parent;
+            go.transform.localPosition = Vector3.zero;
             go.SetActive(active);
             return go.transform;
         }
@@ -195,7 +191,7 @@ namespace Play
             return new TextAsset(File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, file))) { name = Path.GetFileNameWithoutExtension(file) };
         }
 
-        // The item strings of a list file, as YcGrid reads them.
+        // The item strings of a list file, as BagGrid holds them.
         static string[] Items(string name)
         {
             return Text("Items/" + name + ".txt").text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -204,20 +200,17 @@ namespace Play
         // The rows of a CSV file in Data/ as objects whose public fields are named by its header (the inspector's lists).
         static List<T> Table<T>(string file)
         {
-            var lines = Text(file).text.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-            var fields = lines[0].Split(',').Select(n => typeof(T).GetField(n)).ToArray();
             var list = new List<T>();
-            foreach (var line in lines.Skip(1))
+            UnityUtils.ReadCsv(Text(file), (names, cells) =>
             {
                 var row = typeof(T).GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance<T>() : (T)FormatterServices.GetUninitializedObject(typeof(T));
-                var cells = line.Split(',');
-                for (var i = 0; i < fields.Length; i++)
+                for (var i = 0; i < names.Length; i++)
                 {
-                    var type = fields[i].FieldType;
-                    fields[i].SetValue(row, type.IsEnum ? Enum.Parse(type, cells[i]) : Convert.ChangeType(cells[i], type));
+                    var field = typeof(T).GetField(names[i]);
+                    field.SetValue(row, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, cells[i]) : Convert.ChangeType(cells[i], field.FieldType));
                 }
                 list.Add(row);
-            }
+            });
             return list;
         }
 

@@ -7,7 +7,6 @@ public class UILabel : UIWidget
     {
         None,
         Shadow,
-        Outline,
     }
 
     public Effect effectStyle;
@@ -27,10 +26,7 @@ public static class NGUIText
 {
     public enum Alignment
     {
-        Automatic,
         Left,
         Center,
-        Right,
-        Justified,
     }
 }

@@ -6,11 +6,8 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Default = 0,
         Once = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
+        Loop = 2
     }
 
     public enum PlayMode
@@ -41,9 +38,8 @@ namespace UnityEngine
         public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
         {
             AnimationClip clip;
-            bool loops = wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
             m_Playing = animation;
-            m_End = loops ? float.PositiveInfinity : Time.time + (m_Clips.TryGetValue(animation, out clip) ? clip.length : 0f);
+            m_End = wrapMode == WrapMode.Loop ? float.PositiveInfinity : Time.time + (m_Clips.TryGetValue(animation, out clip) ? clip.length : 0f);
             return true;
         }
 

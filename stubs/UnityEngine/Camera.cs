@@ -6,10 +6,10 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
+        public float fieldOfView { get; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float nearClipPlane { get; } = 0.3f;
         public int cullingMask { get; set; } = -1;
         public float[] layerCullDistances { get; set; } = new float[32];
         public RenderTexture targetTexture { get; set; }

@@ -52,7 +52,6 @@ namespace UnityEngine
         public bool active
         {
             get { return activeInHierarchy; }
-            set { SetActive(value); }
         }
 
         public void SetActive(bool value)
@@ -152,11 +151,6 @@ namespace UnityEngine
             {
                 Debug.LogError(string.Format("SendMessage {0} has no receiver!", methodName));
             }
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         // Finds an active GameObject by name, or by a path "a/b" below it ("/a/b": a is a root).

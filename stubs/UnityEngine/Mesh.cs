@@ -19,8 +19,8 @@ namespace UnityEngine
 
         // Unity hands out and takes copies of the arrays.
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); } }
-        public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
-        public Vector4[] tangents { get { return (Vector4[])m_Tangents.Clone(); } set { m_Tangents = (Vector4[])value.Clone(); } }
+        public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } }
+        public Vector4[] tangents { get { return (Vector4[])m_Tangents.Clone(); } }
         public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])value.Clone(); } }
         public Vector2[] uv1 { get { return (Vector2[])m_Uv1.Clone(); } set { m_Uv1 = (Vector2[])value.Clone(); } }
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])value.Clone(); } }
@@ -75,8 +75,6 @@ namespace UnityEngine
         public void Clear()
         {
             m_Vertices = new Vector3[0];
-            m_Normals = new Vector3[0];
-            m_Tangents = new Vector4[0];
             m_Uv = new Vector2[0];
             m_Uv1 = new Vector2[0];
             m_Colors = new Color[0];
@@ -88,8 +86,6 @@ namespace UnityEngine
         {
             Mesh copy = new Mesh();
             copy.m_Vertices = m_Vertices;
-            copy.m_Normals = m_Normals;
-            copy.m_Tangents = m_Tangents;
             copy.m_Uv = m_Uv;
             copy.m_Uv1 = m_Uv1;
             copy.m_Colors = m_Colors;

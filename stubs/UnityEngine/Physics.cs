@@ -7,14 +7,12 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0,
         Impulse = 1
     }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezeRotationX = 16,
         FreezeRotationY = 32,
         FreezeRotationZ = 64,
@@ -28,10 +26,10 @@ namespace UnityEngine
         public bool freezeRotation { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
-        // No simulation runs: a force only changes the kept velocity (mass 1), as one physics step would.
+        // No simulation runs: an impulse (the only mode the game uses) only changes the kept velocity (mass 1).
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += mode == ForceMode.Impulse ? force : force * Time.deltaTime;
+            velocity += force;
         }
     }
 
@@ -82,7 +80,6 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
 
         public override Bounds bounds
@@ -91,14 +88,13 @@ namespace UnityEngine
             {
                 Vector3 s = transform.lossyScale;
                 float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-                return new Bounds(transform.position + transform.rotation * Vector3.Scale(center, s), Vector3.one * (2f * r));
+                return new Bounds(transform.position, Vector3.one * (2f * r));
             }
         }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
@@ -111,7 +107,7 @@ namespace UnityEngine
         private static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Ground", "Checker" };
         private int m_Mask;
 
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
+        public int value { get { return m_Mask; } }
 
         public static int NameToLayer(string layerName)
         {
@@ -157,8 +153,7 @@ namespace UnityEngine
                 // As in Unity, a ray that starts inside a collider does not hit it.
                 if (b.IntersectRay(ray, out d) && d <= distance && !b.Contains(ray.origin))
                 {
-                    Vector3 p = ray.GetPoint(d);
-                    hits.Add(new RaycastHit { point = p, distance = d, collider = c, normal = FaceNormal(b, p) });
+                    hits.Add(new RaycastHit { distance = d, collider = c, normal = FaceNormal(b, ray.GetPoint(d)) });
                 }
             }
             return hits.ToArray();

@@ -82,17 +82,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            dirty |= Values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            dirty = true;
-        }
-
         // Writes the file (also done by the host at the end of every frame and on quit).
         public static void Save()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Random, a seedable pseudo-random source.
+// Stand-in for the Unity engine (UnityEngine): Random, a pseudo-random source.
 namespace UnityEngine
 {
     public static class Random

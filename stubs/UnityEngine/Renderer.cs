@@ -11,7 +11,6 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return m_Material; }
-            set { m_Material = value; }
         }
 
         // As in Unity, the first read gives this renderer its own copy of the shared material.

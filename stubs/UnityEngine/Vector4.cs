@@ -15,10 +15,5 @@ namespace UnityEngine
             this.z = z;
             this.w = w;
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-        }
     }
 }

@@ -63,14 +63,6 @@ public class Player : Actor
     public string Name
     {
         get { return Pref.GetString("Player_Name"); }
-        set
-        {
-            Pref.SetString("Player_Name", value);
-            if (NameChanged != null)
-            {
-                NameChanged(value);
-            }
-        }
     }
 
     protected override void Awake()

@@ -45,7 +45,6 @@ namespace Voxel.World
     {
         public enum BlockEvent
         {
-            Changed,
         }
     }
 }
