@@ -76,9 +76,11 @@ namespace Game.Tests
         {
             Start();
             var badge = Get<BuildingPanelButton>();
-            Assert.Equal("3", badge.Num.text);
+            Assert.Equal("2", badge.Num.text);
             Do("click BuildingButton");
             Assert.Equal("Well WorkShop SmallHouse", Nodes());
+            var detail = Get<BuildingDetail>();
+            Assert.Equal("井", detail.Name.text);
             var nodes = Get<BuildingGrid>().GetComponentsInChildren<BuildingNode>();
             Assert.Equal("0/2", nodes[1].BuildingCount.text);
             Assert.True(nodes[2].LockMark.activeSelf);
@@ -86,7 +88,6 @@ namespace Game.Tests
             Do("click CITY");
             Assert.Equal("Well WorkShop", Nodes());
             Do("click WorkShop");
-            var detail = Get<BuildingDetail>();
             var w = WorkShop;
             Assert.Equal(new[] { "车间", "+" + w.GainGold + " 金币", "32 积木", "+" + w.GainExp + " 经验", w.CostGold.ToString() },
                 new[] { detail.Name.text, detail.Coins.text, detail.Blocks.text, detail.Exp.text, detail.BuildButton.Gold.text });
@@ -95,7 +96,7 @@ namespace Game.Tests
             Assert.Equal("等级 2 解锁", detail.UnlockMessage.text);
             Assert.True(detail.Lock.activeSelf && !detail.Unlock.activeSelf);
             Do("click CITY", "click Close");
-            Assert.Equal("1", badge.Num.text);
+            Assert.False(badge.Red.activeSelf);
 
             // Both Wells placed: the button sells one more slot for gems, or opens the gem shop.
             Place("Well");
@@ -108,6 +109,14 @@ namespace Game.Tests
             Assert.Equal(0, Player.Backpack.Gem);
             Assert.Equal(3, Manager.GetMaxCount(Well));
             Assert.Equal("2/3", nodes[0].BuildingCount.text);
+
+            // At level 2 the house shows its gold price and is new until viewed.
+            Player.Exp += 100;
+            Do("click Close", "frames 1");
+            Assert.Equal("1", badge.Num.text);
+            Do("click BuildingButton", "click AMUSEMENT", "click SmallHouse");
+            Assert.True(detail.BuildButton.Gold.gameObject.activeSelf && !detail.BuildButton.Free.activeSelf);
+            Assert.Equal("300", detail.BuildButton.Gold.text);
         }
 
         [Fact]

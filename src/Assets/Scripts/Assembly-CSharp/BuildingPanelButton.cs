@@ -24,7 +24,7 @@ public class BuildingPanelButton : YcBehaviour
 		for (int i = 0; i < _manager.Repertory.Buildings.Count; i++)
 		{
 			BuildingInfo buildingInfo = _manager.Repertory.Buildings[i];
-			if (buildingInfo.Level <= _player.Level)
+			if (buildingInfo.Level <= _player.Level && !buildingInfo.BuildingName.Equals("Tree"))
 			{
 				string key = buildingInfo.BuildingName + "_New";
 				if (Pref.GetInt(key, 0) == 0)
