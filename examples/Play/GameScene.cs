@@ -184,7 +184,6 @@ namespace Play
                 var fly = Button<FlyButton>(_hud, "Fly", "飞");
                 var run = Button<RunButton>(_hud, "Run", "跑");
                 Button<CameraChange>(_hud, "CameraChange", "视角");
-                Button<RemoveButton>(_hud, "Remove", "移除");
                 Button(_hud, "Home", "主页", _world.LoadScene);
                 // The back button (Android's back key) stays outside GameMain, which an open panel hides.
                 Button<PanelBack>(_ui, "Back", "返回");
@@ -238,6 +237,7 @@ namespace Play
                 _state.ProgressBar = Bar(_state.transform, "Bar");
                 _quickFinish = Button<FinishBuildingButton>(_state.transform, "QuickFinish", "快速完成");
                 _quickFinish.FinishCost = _state.FinishCost = Label(_quickFinish.transform, "Cost", "0");
+                Button<RemoveButton>(_state.transform, "Remove", "移除");
                 Add<BuildingHelper>(_hud, "BuildingHelper").display = _state;
                 var hold = Add<HoldNotifiy>(_hud, "HoldNotify");
                 hold.Display = Obj(hold.transform, "Display").gameObject;

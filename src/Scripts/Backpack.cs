@@ -158,7 +158,7 @@ public class Backpack : YcBehaviour,ISavable
             {
                 var time = BlockFilltime[j];
 
-                if (BlockCounts[j] == FillCount)
+                if (BlockCounts[j] >= FillCount)
                 {
                     BlockFilltime[j] = now;
                 }

@@ -21,8 +21,9 @@ namespace Game.Tests
             Assert.Equal(300, backpack.BlockCounts[1]);
             Assert.False(dialog.gameObject.activeSelf);
 
-            Play("BLOCK 1 10", "frames 150"); // 5 s: past FillSecond and the next check
+            Play("BLOCK 1 10", "BLOCK 2 350", "frames 150"); // 5 s: past FillSecond and the next check
             Assert.Equal(300, backpack.BlockCounts[1]);
+            Assert.Equal(350, backpack.BlockCounts[2]); // a stock above a full stack stays
         }
 
         // Waits for the refill check, which runs once a second; block 2 is full, so each check stamps its time.
@@ -89,7 +90,10 @@ namespace Game.Tests
             var slots = UnityEngine.Object.FindObjectsOfType(typeof(EquipSelector)).Cast<EquipSelector>().OrderBy(s => s.Item).ToArray();
             Assert.Equal(new[] { false, false, true, false, false }, slots.Select(s => s.Hint.activeSelf));
 
-            Play("click BagButton", "click PLANT", "click ANIMAL", "frames 1");
+            // a plant with none opens the dialog at the plant pack's price; an animal then costs its own
+            Play("click BagButton", "click PLANT", "click Plant-xianhua");
+            Assert.Equal("100", Get<BuyPlantAndAnimal>().Cost.text);
+            Play("click BuyPlantAndAnimal/Close", "click ANIMAL", "frames 1");
             var listed = Get<BagGrid>().GetComponentsInChildren<BagItem>();
             Assert.Equal(new[] { "Animal-ji", "Animal-niu", "Animal-yang" }, listed.Select(b => b.Container.Current.ToString()));
             Assert.All(listed, b => Assert.Equal("0", b.Count.GetComponent<UILabel>().text));

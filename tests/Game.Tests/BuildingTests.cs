@@ -167,6 +167,17 @@ namespace Game.Tests
             Assert.Equal("3 / 11", state.TotalBlock.text);
             Assert.Equal(3 / 11f, state.ProgressBar.value, 3);
             Assert.Equal("80", state.FinishCost.text);
+
+            // A built cell held back is a ghost again: a tap rebuilds it, and QuickFinish then finishes the building.
+            var cell = b.From;
+            Vector3i.CubeLoop(b.From, b.To, p => cell = World.State[p] == Built ? p : cell);
+            Touch("hold", cell);
+            Assert.Equal("2 / 11", state.TotalBlock.text);
+            Touch("tap", cell);
+            Assert.Equal("3 / 11", state.TotalBlock.text);
+            BuyGold();
+            Do("click QuickFinish");
+            Assert.True(b.Finish);
         }
 
         [Fact]
@@ -228,6 +239,7 @@ namespace Game.Tests
         public void RemoveButtonAsksAndRemovesTheNearUnfinishedBuilding()
         {
             Start();
+            Assert.False(Shown("Remove"));
             var b = Place("Well");
             Do("click Remove", "click YesNoDialog/No");
             Assert.Single(Manager);

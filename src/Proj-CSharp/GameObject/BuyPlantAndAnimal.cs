@@ -20,6 +20,7 @@ public class BuyPlantAndAnimal : YcBehaviour
     public Transform Models;
     public int PlantPackPrice = 100;
     public int PlantPackCount = 20;
+    public int AnimalPrice = 50;
     private List<System.Action> UpdateModelPosition = new List<System.Action>();
     private void Start()
     {
@@ -72,6 +73,7 @@ public class BuyPlantAndAnimal : YcBehaviour
             gameObject.SetActiveRecursively(true);
             PlantPage.SetActiveRecursively(false);
             UpdateAnimal(item);
+            Cost.text = AnimalPrice.ToString();
         }
         else if (item is PlantItem)
         {

@@ -96,7 +96,7 @@ public class CubeSelector : YcBehaviour
                 {
                     buildingInstance.BuildingCubes.Add(_position);
                     buildingInstance.RestBlocks++;
-                    _world.State[_position] = BlockState.Solid | BlockState.Plant | BlockState.InPlant;
+                    _world.State[_position] = BlockState.Building | BlockState.Ghost | BlockState.Finish;
                 }
             }
         }
