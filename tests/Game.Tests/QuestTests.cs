@@ -80,7 +80,7 @@ namespace Game.Tests
             Assert.Equal("0/1", Text("Main/Progress/Info"));
         }
 
-        // Quests above the player's level are left out; finishing another building is no progress.
+        // Quests above the player's level are left out, and come when the level rises; finishing another building is no progress.
         [Fact]
         public void MainQuestIsChosenByLevel()
         {
@@ -89,8 +89,9 @@ namespace Game.Tests
                 Pref.SetInt(name + "Count", 1);
                 Pref.SetInt(name + "Claim", 1);
             }
-            Pref.SetInt("Player_Level", 2);
             Start();
+            Assert.Equal("", Pref.GetString("MainQuest"));
+            Get<Player>().Exp += 100;
             Assert.Equal("SmallHouse", Pref.GetString("MainQuest"));
             Build("Well");
             Play("click DailyMissionBtn");

@@ -41,7 +41,8 @@ namespace Game.Tests
             Assert.True(Shown("BagButton"));
             Play("click SettingsButton");
             Assert.True(Shown("Settings"));
-            Play("click Back");
+            // a panel that closed itself is off the stack: Back closes the one below it
+            Play("click BagButton", "click BagPanel/Close", "click Back");
             Assert.False(Shown("Settings"));
         }
     }

@@ -30,6 +30,7 @@ public class Player : Actor
         private set
         {
             Pref.SetInt("Player_Level", value);
+            MainQuest.Instance.UpdateMainQuest();
             if (LevelChanged != null)
             {
                 LevelChanged(value);

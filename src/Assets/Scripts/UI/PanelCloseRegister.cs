@@ -2,6 +2,7 @@ using UnityEngine;
 using Libs;
 using MyDebuger;
 using System.Collections.Generic;
+using System.Linq;
 
 public class PanelCloseRegister : MonoBehaviour {
 	
@@ -18,6 +19,7 @@ public class PanelBack : MonoBehaviour {
 	public static Stack<GameObject> Panels = new Stack<GameObject>();
 	
 	public static void Clean( GameObject obj ){
+		Panels = new Stack<GameObject>( Panels.Where( p => p != obj ).Reverse() );
 	}
 	
 	public static void PopPanels(){
