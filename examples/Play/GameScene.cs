@@ -543,10 +543,10 @@ namespace Play
                     Label(t, "Dialog/Main/Table/" + row + "/Sprite/OffLabel");
                 }
                 Label(t, "Dialog/Main/Table/Sensitivity0/Label");
-                settings.Sensitivity = Bar(t, "Dialog/Main/Table/Sensitivity0/Bar");
+                settings.Sensitivity = Slider(t, "Dialog/Main/Table/Sensitivity0/Bar");
                 settings.SensitivityLabel = Label(t, "Dialog/Main/Table/Sensitivity0/Value");
                 Label(t, "Dialog/Main/Table/ViewDist0/Label");
-                settings.ViewDist = Bar(t, "Dialog/Main/Table/ViewDist0/Bar");
+                settings.ViewDist = Slider(t, "Dialog/Main/Table/ViewDist0/Bar");
                 settings.ViewDistLabel = Label(t, "Dialog/Main/Table/ViewDist0/Value");
             }
 

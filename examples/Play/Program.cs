@@ -1,7 +1,8 @@
 // The start of the game: loads the first scene ("welcome", or the one an argument names) and runs frames, reading lines
 // from standard input. Verbs stand for the player's eyes and hands; any other line is typed into the game's debug
 // console (DebugCommand: GEM n, BLOCK id n, FINISH, LOG). Each line runs at least one frame.
-//   frames N | click NAME | tap X Y | hold X Y [N] | drag X Y DX DY [N] | joy DX DY [N] | screen | quit
+//   frames N | click NAME | press NAME X Y DX DY [N] | tap X Y | hold X Y [N] | drag X Y DX DY [N] | joy DX DY [N]
+//   | screen | quit
 using System;
 using System.Globalization;
 using System.Linq;
@@ -53,6 +54,10 @@ namespace Play
                     {
                         Touch(go, UICamera.currentCamera.WorldToScreenPoint(go.transform.position), Vector2.zero, 0, 1);
                     }
+                    break;
+                case "press":
+                    go = Find(w[1]);
+                    Touch(go, (Vector2)UICamera.currentCamera.WorldToScreenPoint(go.transform.position) + Point(w, 2), Point(w, 4), Int(w, 6, 15), 1);
                     break;
                 case "tap":
                     Touch(Surface(), Point(w, 1), Vector2.zero, 0, 2);

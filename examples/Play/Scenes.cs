@@ -178,6 +178,13 @@ namespace Play
             return bar;
         }
 
+        // A bar the player sets by pressing or dragging on it: NGUI's slider with its collider.
+        static UIProgressBar Slider(Transform parent, string path)
+        {
+            Get<UISlider>(Get<BoxCollider>(At(parent, path)).transform);
+            return Bar(parent, path);
+        }
+
         // A panel woken once at start by the UI root's ActiveAllPreload (so that its Awake and Start register), then hidden.
         static T Preload<T>(T c) where T : Component
         {

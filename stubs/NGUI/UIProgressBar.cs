@@ -1,4 +1,4 @@
-// Stand-in for NGUI (third-party Unity UI asset): UIProgressBar, keeps a value in 0..1 and runs onChange when it changes.
+// Stand-in for NGUI (third-party Unity UI asset): UIProgressBar, keeps a value in 0..1 and runs onChange when it starts and at each change.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,17 +21,24 @@ public class UIProgressBar : MonoBehaviour
             if (mValue == val)
                 return;
             mValue = val;
-            if (current != null || !NGUITools.GetActive(this))
-                return;
-            current = this;
-            try
-            {
-                EventDelegate.Execute(onChange);
-            }
-            finally
-            {
-                current = null;
-            }
+            if (NGUITools.GetActive(this))
+                Start();
+        }
+    }
+
+    // As in NGUI, onChange runs once when the bar starts, then at each change while it is active.
+    void Start()
+    {
+        if (current != null)
+            return;
+        current = this;
+        try
+        {
+            EventDelegate.Execute(onChange);
+        }
+        finally
+        {
+            current = null;
         }
     }
 }

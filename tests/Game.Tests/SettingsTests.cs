@@ -17,14 +17,17 @@ namespace Game.Tests
             AndroidJavaObject.Calls.Clear();
             Play("click SettingsButton", "click SoundOn", "click NotiOn", "frames 1");
             var settings = Get<Settings>();
+            Assert.Equal("128m", settings.ViewDistLabel.text);
+            Assert.Equal("100%", settings.SensitivityLabel.text);
             Assert.Equal(0, AudioListener.volume);
             Assert.Contains(AndroidJavaObject.Calls, c => c.EndsWith(".setNotification"));
             Assert.True(settings.NotiOff.gameObject.activeSelf);
             Assert.True(settings.SoundOff.gameObject.activeSelf);
             Assert.False(settings.SoundOn.gameObject.activeSelf);
-            // the player drags the sliders
-            settings.ViewDist.value = 0;
-            settings.Sensitivity.value = 1;
+            // the player presses a slider at a quarter of its width, then drags the sliders to their ends
+            Play("press Sensitivity0/Bar -25 0 0 0");
+            Assert.Equal("75%", settings.SensitivityLabel.text);
+            Play("press ViewDist0/Bar 0 0 -60 0", "press Sensitivity0/Bar 0 0 60 0");
             Assert.Equal("96m", settings.ViewDistLabel.text);
             Assert.Equal("150%", settings.SensitivityLabel.text);
 
@@ -32,8 +35,9 @@ namespace Game.Tests
             Restart();
             Assert.Equal(0, AudioListener.volume);
             Assert.Equal(1, Get<PersonCamera>().sensitivity);
-            // 6 chunks around the player instead of 8
+            // 6 chunks around the player instead of 8, and the fog for 6
             Assert.InRange(Get<ChunkManager>().Index.Count, 1, chunks - 1);
+            Assert.Equal(0.00013f, RenderSettings.fogDensity);
         }
 
         [Fact]
@@ -49,7 +53,8 @@ namespace Game.Tests
                 Play("click Start", "frames 10");
                 Assert.NotNull(Get<RenderManager>());
                 Assert.Equal(3, RenderManager.QualityLevel);
-                Assert.Equal(200, Shader.globalMaximumLOD);
+                // the quality level's shader LOD (200) gives way to the view distance's once the player starts
+                Assert.Equal(1000, Shader.globalMaximumLOD);
 
                 // a phone's screen: frames of 1/30 s rate 1, four cores 2
                 Environment.SetEnvironmentVariable("SCREEN_DPI", "400");

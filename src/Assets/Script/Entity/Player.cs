@@ -15,6 +15,8 @@ public class Player : Actor
     public Backpack Backpack;
     [MonoBean]
     public Equip Equip;
+    [MonoBean]
+    RenderManager Render;
 
     // building placement radius, in steps of 25 blocks
     public float Area = 4;
@@ -77,7 +79,9 @@ public class Player : Actor
     void Start()
     {
         UpdatePosition();
-        ActorManager.Add(this, Settings.CalcViewDist(Pref.GetFloat("ViewDist", 0.75f)));
+        var viewDist = Settings.CalcViewDist(Pref.GetFloat("ViewDist", 0.75f));
+        ActorManager.Add(this, viewDist);
+        Render.Area = viewDist;
         if (!UnityWorld.GuideMode)
         {
             TimeTask(3f, LoadActors);
