@@ -159,13 +159,16 @@ namespace Play
                 _camera.target = head;
                 _camera.SelfBody = body.gameObject;
                 _camera.Cull = new PersonCamera.CullSetting();
+                _camera.xSpeed = 20;
+                _camera.ySpeed = 10;
+                _camera.yMaxLimit = 50;
 
                 var selector = _selector = Add<CubeSelector>(_root, "CubeSelector");
                 selector.RemoveBlockSound = Clip("remove");
                 Get<BoxCollider>(selector.transform).size = Vector3.one * 1.02f;
                 var input = Add<InputControllor>(_root, "Input");
                 input.Camera = Get<Camera>(camera);
-                input.Layers = ~(1 << UiLayer | 1 << IgnoreRaycast);
+                input.Layers = ~(1 << UiLayer | 1 << IgnoreRaycast | 1 << LayerMask.NameToLayer("Checker"));
                 input.RaycastDist = 8;
                 input.cube = selector.gameObject;
             }

@@ -36,12 +36,13 @@ namespace Play
                 };
                 var fastTip = Tip(ui, "FastBuildTip", "Sprite/Label");
                 Button<ClickBlack>(fastTip.transform, "").guide = guide;
+                var quick = Tip(ui, "QuickTip");
                 guide.QuickFinish = new Guide.QuickFinishTask
                 {
-                    Main = Tip(ui, "QuickTip"), Manager = _buildings, Player = _player, Camera = _camera,
+                    Main = quick, Manager = _buildings, Player = _player, Camera = _camera,
                     Circle = Mark<SphereCollider>("Circle2"), Building = "Well", BuildingState = _state.gameObject,
-                    FastBuildTip = fastTip, FastBuildBtn = _quickFinish.gameObject, FastTap = Tip(ui, "FastTap", "Sprite/Label"),
-                    BlackBg = Sprite(ui, "BlackBg").gameObject, Position = new Vector3(14, 3, 12)
+                    FastBuildTip = fastTip, FastBuildBtn = _quickFinish.gameObject, FastTap = Tip(quick.transform, "FastTap", "Sprite/Label"),
+                    BlackBg = Sprite(quick.transform, "BlackBg").gameObject, Position = new Vector3(14, 3, 12)
                 };
                 var fast = Tip(ui, "FastTip");
                 guide.FastBuilding = new Guide.FastBuildingTask

@@ -116,6 +116,13 @@ namespace Game.Tests
             var look = camera.transform.forward;
             Play("drag 640 360 200 0 10");
             Assert.True((look - camera.transform.forward).magnitude > 0.1f);
+            // a drag across the screen turns the view less than a full turn; none tips it past the vertical
+            Play("frames 60");
+            var x = camera.x;
+            Play("drag 320 360 640 0 15", "frames 60");
+            Assert.InRange(camera.x - x, 90, 360);
+            Play("drag 640 360 0 -700 15", "frames 60");
+            Assert.True((camera.transform.rotation * Vector3.up).y > 0);
 
             Assert.True(camera.FirstPerson);
             Play("click CameraChange");
@@ -192,16 +199,30 @@ namespace Game.Tests
             Start("game", 150);
             var animals = Animals();
             Assert.NotEmpty(animals);
-            Assert.NotEmpty(Object.FindObjectsOfType(typeof(AiPerson)));
+            var villagers = Object.FindObjectsOfType(typeof(AiPerson)).Cast<AiPerson>().ToArray();
+            Assert.NotEmpty(villagers);
             var world = Get<UnityWorld>();
+            var actors = Get<ActorManager>();
+            // they stand at random columns of their chunks, not at the corner one; a villager's place is kept in world cells
+            System.Func<Component, bool> offCorner = c => (c.transform.position.x % 16 + 16) % 16 > 1 || (c.transform.position.z % 16 + 16) % 16 > 1;
+            Assert.Contains(animals, a => offCorner(a));
+            Assert.Contains(villagers, v => offCorner(v));
+            Assert.All(villagers, v => Assert.Contains(actors.npcPos, p => Vector2.Distance(p, new Vector2(v.transform.position.x, v.transform.position.z)) < 2));
+            // a new one stands in the top block of its column, until it is lifted out
+            for (var i = 0; i < 8; i++)
+            {
+                actors.CreateAnimal(world.Chunk[0, 0, 0]);
+                var cell = GameUtils.ToWorldPosition(actors.transform.GetChild(actors.transform.childCount - 1).position);
+                Assert.Equal(0, world.Block[cell + Vector3i.Up]);
+            }
             foreach (var animal in animals)
             {
                 Assert.True(world.Chunk[animal.CurrentChunk].Ready);
-                // it turns, so its bounds are not square: the cell at its feet
+                // it turns, so its bounds are not square: the cell at its feet, on the top block of its column (water too)
                 var b = animal.collider.bounds;
                 var feet = GameUtils.ToWorldPosition(new Vector3(b.center.x, b.min.y + 0.5f, b.center.z));
                 Assert.False(Solid(feet));
-                Assert.True(Solid(feet - Vector3i.Up));
+                Assert.NotEqual(0, world.Block[feet - Vector3i.Up]);
             }
 
             // each idles a few seconds, then walks a few blocks
@@ -222,6 +243,8 @@ namespace Game.Tests
             var point = Camera.main.WorldToScreenPoint(target.collider.bounds.center);
             Play(string.Format("tap {0} {1}", point.x, point.y));
             Assert.Equal(1, PlayerPrefs.GetInt("InteractiveNum"));
+            // taps pass the trigger boxes that creatures carry ahead of and above them (the "Checker" layer)
+            Assert.Equal(0, Get<InputControllor>().Layers & 1 << LayerMask.NameToLayer("Checker"));
 
             // culled when their chunk is more than 48 blocks (3 chunks) from the player's
             Assert.Equal(48, Get<Player>().AnimalCullDist);
@@ -237,6 +260,33 @@ namespace Game.Tests
                 Assert.All(creatures, c => Assert.Equal(x == 48, c.gameObject.activeInHierarchy));
             }
             Assert.Equal(Get<GameObjectManager>().transform, target.transform.parent.parent);
+        }
+
+        // A placed animal comes back after a restart (loaded before its chunk exists, it is released to the pool) and
+        // after a trip away; wild spawns that empty the pool take none with its saved record.
+        [Fact]
+        public void APlacedAnimalComesBackAfterARestartAndATripAway()
+        {
+            Pref.SetString("Equip0", "Animal-niu");
+            Pref.SetInt("niu", 1);
+            Start();
+            Play("tap 640 300");
+            Restart();
+            Play("frames 60");
+            var actors = Get<ActorManager>();
+            Assert.True(actors.Actors[0].gameObject.activeInHierarchy);
+            var player = Get<Player>();
+            foreach (var x in new[] { 200.5f, 0.5f })
+            {
+                player.transform.position = new Vector3(x, 120, 0.5f);
+                Play("frames 100");
+            }
+            Assert.True(actors.Actors[0].gameObject.activeInHierarchy);
+            for (var i = 0; i < 30; i++)
+            {
+                actors.CreateAnimal(Get<UnityWorld>().Chunk[0, 0, 0]);
+            }
+            Assert.Single(Animals(), a => a.Info == actors.Infos[0]);
         }
     }
 }

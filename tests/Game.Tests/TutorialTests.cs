@@ -32,6 +32,8 @@ namespace Game.Tests
             Assert.Equal(0, world.Block[block]);
             Task("QuickFinish", "FINISH", "frames 30", "click FinishView/Close");
             Task("FastBuilding-Select", "frames 10", "click FastBuildTip", "click QuickFinish", "frames 65", "click FinishView/Close");
+            // the quick-finish tip and its black background go with the task
+            Assert.False(Shown("FastTap") || Shown("BlackBg"));
             Task("FastBuilding-Move", "click BuildingButton", "click WorkShop", "click Unlock/Button");
             Task("FastBuilding-Build", "frames 15", "joy 1 0 30");
             Play("click FastBuild", "frames 65", "click FinishPanel/Sprite", "frames 2");

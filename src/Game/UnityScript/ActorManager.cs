@@ -110,10 +110,10 @@ public class ActorManager : YcBehaviour, ISavable
             return;
         int index = UnityEngine.Random.Range(0, Animals.Length);
         var offset = chunk.Position;
+        int blockX = UnityEngine.Random.Range(0, ChunkX);
+        int blockZ = UnityEngine.Random.Range(0, ChunkZ);
         for (int y = ChunkY - 1; y >= 0; y--)
         {
-            int blockX = UnityEngine.Random.Range(0, ChunkX);
-            int blockZ = UnityEngine.Random.Range(0, ChunkZ);
             if (chunk.GetBlock(blockX, y, blockZ) != 0)
             {
                 var name = Animals[index].name;
@@ -124,7 +124,8 @@ public class ActorManager : YcBehaviour, ISavable
                     return;
 
                 child.transform.parent = transform;
-                child.transform.position = GameUtils.ToBlockCenter(new UnityEngine.Vector3(offset.x, y + 0.8f, offset.y));
+                child.GetComponent<Actor>().Info = new Actor.ActorInfo { Type = index };
+                child.transform.position = GameUtils.ToBlockCenter(new UnityEngine.Vector3(offset.x + blockX, y + 0.8f, offset.y + blockZ));
                 
                 return;
             }
@@ -170,9 +171,9 @@ public class ActorManager : YcBehaviour, ISavable
                         return;
 
                     child.transform.parent = transform;
-                    child.transform.position = GameUtils.ToBlockCenter(new UnityEngine.Vector3(offset.x, y + 0.8f, offset.y));
+                    child.transform.position = GameUtils.ToBlockCenter(new UnityEngine.Vector3(offset.x + blockX, y + 0.8f, offset.y + blockZ));
 
-                    npcPos[index] = new UnityEngine.Vector2(blockX, blockZ);
+                    npcPos[index] = new UnityEngine.Vector2(offset.x + blockX, offset.y + blockZ);
                     npcs[index] = child;
                     break;
                 }
@@ -266,7 +267,7 @@ public class ActorManager : YcBehaviour, ISavable
             if (immitLoad)
             {
                 // is not gen it
-                if (realActor == null || realActor.Info == null || realActor.Info != actor)
+                if (realActor == null || realActor.Info == null || realActor.Info != actor || !realActor.gameObject.activeSelf)
                 {
                     var child = GameObjectManager.Instance.Obtain(Animals[actor.Type].name);
 
@@ -296,7 +297,7 @@ public class ActorManager : YcBehaviour, ISavable
             {
 
                 // is not gen it
-                if (realActor == null || realActor.Info == null || realActor.Info != actor)
+                if (realActor == null || realActor.Info == null || realActor.Info != actor || !realActor.gameObject.activeSelf)
                 {
                     var child = GameObjectManager.Instance.Obtain(Animals[actor.Type].name);
 
