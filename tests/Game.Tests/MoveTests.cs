@@ -240,6 +240,11 @@ namespace Game.Tests
             Vector3i ground;
             Assert.True(BlockRay.Raycast(look, out ground, 8));
             target.transform.position = GameUtils.ToBlockCenter(ground + Vector3i.Up);
+            // the others step out of the tap's way (a tap counts every animal on its ray)
+            foreach (var other in Object.FindObjectsOfType(typeof(Creature)).Cast<Creature>().Where(c => c != target))
+            {
+                other.transform.position += Vector3.up * 50;
+            }
             var point = Camera.main.WorldToScreenPoint(target.collider.bounds.center);
             Play(string.Format("tap {0} {1}", point.x, point.y));
             Assert.Equal(1, PlayerPrefs.GetInt("InteractiveNum"));
@@ -257,7 +262,8 @@ namespace Game.Tests
                     creature.transform.position = new Vector3(x + 0.5f, Top(x, 0) + 0.5f, 0.5f);
                 }
                 Play("frames 2");
-                Assert.All(creatures, c => Assert.Equal(x == 48, c.gameObject.activeInHierarchy));
+                // (a culled one may come back from the pool elsewhere, not there)
+                Assert.All(creatures, c => Assert.Equal(x == 48, c.gameObject.activeInHierarchy && Mathf.Abs(c.transform.position.x - x - 0.5f) + Mathf.Abs(c.transform.position.z - 0.5f) < 1));
             }
             Assert.Equal(Get<GameObjectManager>().transform, target.transform.parent.parent);
         }
