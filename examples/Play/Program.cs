@@ -57,7 +57,10 @@ namespace Play
                     break;
                 case "press":
                     go = Find(w[1]);
-                    Touch(go, (Vector2)UICamera.currentCamera.WorldToScreenPoint(go.transform.position) + Point(w, 2), Point(w, 4), Int(w, 6, 15), 1);
+                    if (go != null)
+                    {
+                        Touch(go, (Vector2)UICamera.currentCamera.WorldToScreenPoint(go.transform.position) + Point(w, 2), Point(w, 4), Int(w, 6, 15), 1);
+                    }
                     break;
                 case "tap":
                     Touch(Surface(), Point(w, 1), Vector2.zero, 0, 2);
