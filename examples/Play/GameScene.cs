@@ -360,6 +360,7 @@ namespace Play
                 _finishView.ImgCoin = At(_finishView.transform, "Coin").gameObject;
                 _finishView.EarnCoin = Label(_finishView.ImgCoin.transform, "Label");
                 _finishView.ImgGem = At(_finishView.transform, "Gem").gameObject;
+                _finishView.EarnGem = Label(_finishView.ImgGem.transform, "Label");
                 _finishView.ImgXp = At(_finishView.transform, "Xp").gameObject;
                 _finishView.EarnXp = Label(_finishView.ImgXp.transform, "Label");
                 _finishView.FullAd = Add<UIFullAd>(_finishView.transform, "FullAd").gameObject;

@@ -199,6 +199,14 @@ namespace Game.Tests
             var view = Get<BuildingFinishView>();
             Assert.Equal(new[] { "车间", "+ " + WorkShop.GainGold, "+ " + WorkShop.GainExp }, new[] { view.Building.text, view.EarnCoin.text, view.EarnXp.text });
             Assert.False(view.ImgGem.activeSelf);
+
+            // At level 2 a house pays a gem too, and the view gives its figure.
+            Player.Exp += 100;
+            Do("frames 30", "click FinishView/Close");
+            Place("SmallHouse", "joy 0 -1 15");
+            Do("FINISH", "frames 30");
+            Assert.Equal(new[] { "小房子", "+ 1" }, new[] { view.Building.text, view.EarnGem.text });
+            Assert.True(view.ImgGem.activeSelf);
         }
 
         [Fact]

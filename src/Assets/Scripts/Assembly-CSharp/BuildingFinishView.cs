@@ -53,6 +53,7 @@ public class BuildingFinishView : YcPanel
 		Debug.Log("lumo--building.BuildingName建造物体的名字:" + building.BuildingName);
 		Building.text = MyGameController.ChinesizationBuilding(building.BuildingName);
 		EarnCoin.text = $"+ {building.GainGold}";
+		EarnGem.text = $"+ {building.GainGem}";
 		EarnXp.text = $"+ {building.GainExp}";
 		base.gameObject.SetActiveRecursively(true);
 		OnShowText(base.transform);
