@@ -215,7 +215,8 @@ namespace Game.Tests
                 var cell = GameUtils.ToWorldPosition(actors.transform.GetChild(actors.transform.childCount - 1).position);
                 Assert.Equal(0, world.Block[cell + Vector3i.Up]);
             }
-            foreach (var animal in animals)
+            // (one that has begun to walk may be mid-jump: it is left out)
+            foreach (var animal in animals.Where(a => a.Ground))
             {
                 Assert.True(world.Chunk[animal.CurrentChunk].Ready);
                 // it turns, so its bounds are not square: the cell at its feet, on the top block of its column (water too)
@@ -255,6 +256,8 @@ namespace Game.Tests
             Assert.Equal(48, Get<Player>().AnimalCullDist);
             var villager = Get<AiPerson>();
             var creatures = new Creature[] { target, villager };
+            // (the player's reload every 3 s stops: it brings back a villager whose home is near, and takes animals from the pool)
+            Get<Player>().StopAllCoroutines();
             foreach (var x in new[] { 48, 64 })
             {
                 foreach (var creature in creatures)
@@ -262,8 +265,7 @@ namespace Game.Tests
                     creature.transform.position = new Vector3(x + 0.5f, Top(x, 0) + 0.5f, 0.5f);
                 }
                 Play("frames 2");
-                // (a culled one may come back from the pool elsewhere, not there)
-                Assert.All(creatures, c => Assert.Equal(x == 48, c.gameObject.activeInHierarchy && Mathf.Abs(c.transform.position.x - x - 0.5f) + Mathf.Abs(c.transform.position.z - 0.5f) < 1));
+                Assert.All(creatures, c => Assert.Equal(x == 48, c.gameObject.activeInHierarchy));
             }
             Assert.Equal(Get<GameObjectManager>().transform, target.transform.parent.parent);
         }
