@@ -45,7 +45,7 @@ public class InputControllor : YcBehaviour, ITouchControllor
 
     private readonly List<Vector3i> _blockRaycastHits = new List<Vector3i>();
 
-    private RaycastHit[] raycastHits;
+    private RaycastHit[] raycastHits = new RaycastHit[0];
 
     public GameObject cube;
 
@@ -208,7 +208,7 @@ public class InputControllor : YcBehaviour, ITouchControllor
             if (interactAble != null)
             {
                 bool handled = interactAble.ClickAction(Player.gameObject,hitIndex);
-                if (!handled)break;
+                if (handled) break;
             }
         }
 

@@ -33,12 +33,8 @@ namespace UnityEngine
         }
     }
 
-    // Details of a contact; the game names it only in a RequireComponent (it is not a component).
-    public class Collision
-    {
-    }
-
-    public class Collider : Component
+    // Only its kinds can be added, as in Unity (a RequireComponent of Collider adds none).
+    public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }

@@ -241,11 +241,13 @@ namespace Game.Tests
             Vector3i ground;
             Assert.True(BlockRay.Raycast(look, out ground, 8));
             target.transform.position = GameUtils.ToBlockCenter(ground + Vector3i.Up);
-            // the others step out of the tap's way (a tap counts every animal on its ray)
-            foreach (var other in Object.FindObjectsOfType(typeof(Creature)).Cast<Creature>().Where(c => c != target))
+            // the others step out of the tap's way, but one that stands with it: the nearest handles the tap alone
+            var second = Animals().First(a => a != target);
+            foreach (var other in Object.FindObjectsOfType(typeof(Creature)).Cast<Creature>().Where(c => c != target && c != second))
             {
                 other.transform.position += Vector3.up * 50;
             }
+            second.transform.position = target.transform.position;
             var point = Camera.main.WorldToScreenPoint(target.collider.bounds.center);
             Play(string.Format("tap {0} {1}", point.x, point.y));
             Assert.Equal(1, PlayerPrefs.GetInt("InteractiveNum"));
@@ -268,6 +270,33 @@ namespace Game.Tests
                 Assert.All(creatures, c => Assert.Equal(x == 48, c.gameObject.activeInHierarchy));
             }
             Assert.Equal(Get<GameObjectManager>().transform, target.transform.parent.parent);
+        }
+
+        // A creature that falls below the world is put back on the top of its column, each time that it falls; a
+        // tap while it turns to walk ends the turn at once (it cancels the walk to where it stands).
+        [Fact]
+        public void AFallenCreatureLandsOnTopEachTimeAndATapEndsItsTurn()
+        {
+            Start("game", 150);
+            var animal = Animals()[0];
+            var villager = Get<AiPerson>();
+            foreach (var creature in new Creature[] { animal, villager })
+            {
+                for (var i = 0; i < 2; i++)
+                {
+                    creature.transform.position = new Vector3(3.5f, -20, 3.5f);
+                    Play("frames 40");
+                    Assert.True(creature.transform.position.y > 0);
+                    // and then it is free: lifted high, it is not pulled back
+                    creature.transform.position = new Vector3(3.5f, 100, 3.5f);
+                    Play("frames 2");
+                    Assert.True(creature.transform.position.y > 90);
+                }
+            }
+            animal.Walk.Cancel();
+            Assert.Equal(FluentBehaviourTree.BehaviourTreeStatus.Success, animal.Walk.Begin(new FluentBehaviourTree.TimeData(0.02f)));
+            villager.Walk.Cancel();
+            Assert.Equal(FluentBehaviourTree.BehaviourTreeStatus.Success, villager.Walk.Begin(new FluentBehaviourTree.TimeData(0.02f)));
         }
 
         // A placed animal comes back after a restart (loaded before its chunk exists, it is released to the pool) and

@@ -176,7 +176,7 @@ public class AiPerson : Creature
 				Animal.transform.rotation = Quaternion.Slerp(Animal.transform.rotation, wantRot, RotSpeed * Time.deltaTime);
 			}
 
-			if (Vector3.Distance(Animal.transform.forward, ToTarget) < 0.1f)
+			if (ToTarget.magnitude <= 0.01f || Vector3.Distance(Animal.transform.forward, ToTarget) < 0.1f)
 			{
 				return BehaviourTreeStatus.Success;
 			}
@@ -560,7 +560,8 @@ public class AiPerson : Creature
 					}
 					transform.position = pos + new Vector3(0.5f, 2.5f, 0.5f);
 					yield return new WaitForFixedUpdate();
-					continue;
+					topCoroutine = null;
+					yield break;
 				}
 			}
 			else

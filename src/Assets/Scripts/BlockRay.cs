@@ -91,7 +91,7 @@ public class BlockRay
 
         VoxelRaycast.Raycast(ray, distance, (b, face) =>
         {
-            if (b.y < 0 || b.y > Config.ChunkY)
+            if (b.y < 0 || b.y >= Config.ChunkY)
                 return false;
 
             Vector2i chunkPos = b.ToChunkPos();
@@ -123,6 +123,9 @@ public class BlockRay
         List<Vector3i> list = new List<Vector3i>();
         VoxelRaycast.Raycast(ray, distance, (b, face) =>
         {
+            if (b.y < 0 || b.y >= Config.ChunkY)
+                return false;
+
             Vector2i chunkPos = b.ToChunkPos();
             IntPtr c = Dll.Instance.GetChunk(b.x, b.y, b.z);
             if (c == IntPtr.Zero)

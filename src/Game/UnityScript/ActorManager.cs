@@ -246,7 +246,7 @@ public class ActorManager : YcBehaviour, ISavable
 
                         TempActors.Add(null);
                     }
-                    return;
+                    break;
                 }
             }
         }
@@ -462,6 +462,7 @@ public class ActorManager : YcBehaviour, ISavable
     public void Remove(Actor actor)
     {
         _actors.RemoveAll(pair => pair.Key == actor);
+        actor.ChunkChanged -= UpdateArea;
     }
 
     public void Load()

@@ -5,7 +5,7 @@ using Voxel.Math;
 
 [System.Serializable]
 [RequireComponent(typeof(Rigidbody))]
-[RequireComponent(typeof(Collision))]
+[RequireComponent(typeof(Collider))]
 [AddComponentMenu("Actor/Actor")]
 public class Actor : Libs.YcBehaviour
 {

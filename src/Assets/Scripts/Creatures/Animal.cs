@@ -173,7 +173,7 @@ public class Animal : Creature
                 this.Animal.transform.rotation = UnityEngine.Quaternion.Slerp(this.Animal.transform.rotation, wantLookRot, RotSpeed * UnityEngine.Time.deltaTime);
             }
 
-            if (UnityEngine.Vector3.Distance(this.Animal.transform.forward, wantForward) < 0.1f)
+            if (wantForward.magnitude <= 0.01f || UnityEngine.Vector3.Distance(this.Animal.transform.forward, wantForward) < 0.1f)
             {
                 return BehaviourTreeStatus.Success;
             }
@@ -548,6 +548,7 @@ public class Animal : Creature
                     }
                     yield return new WaitForFixedUpdate();
                     this.transform.position = (Vector3)wPos + new Vector3(0.5f, 2.5f, 0.5f);
+                    topCoroutine = null;
                     yield break;
                 }
                 yield return new WaitForFixedUpdate();

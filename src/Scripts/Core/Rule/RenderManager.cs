@@ -336,7 +336,7 @@ public class RenderManager : YcBehaviour
             var vec3i = Vector3i.Zero;
             GetMeshPosition(data, ref vec3i);
             try { UpdateMesh(new Vector2i(vec3i.x, vec3i.z), data); }
-            catch (Exception) { }
+            catch (Exception e) { MyDebuger.Debuger.LogError(e); }
             finally
             {
                 ReleaseMeshData(data);

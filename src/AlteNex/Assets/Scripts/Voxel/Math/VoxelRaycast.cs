@@ -93,7 +93,7 @@ namespace Voxel.Math
             var sIsInteger = Mathf.Round(s) == s;
             if (ds < 0 && sIsInteger)
                 return 0;
-            return (ds > 0 ? Mathf.Ceil(s) - s : s - Mathf.Floor(s)) / Mathf.Abs(ds);
+            return (ds > 0 ? Mathf.Floor(s) + 1 - s : s - Mathf.Floor(s)) / Mathf.Abs(ds);
         }
     }
 }

@@ -27,7 +27,9 @@ namespace Voxel.Module.Building
                 {
                     var path1 = Path.Combine(Application.streamingAssetsPath, name + ".xml");
                     var www = new WWW(path1);
+                    while (!www.isDone) { }
                     outStream = new MemoryStream(www.bytes);
+                    www.Dispose();
                 }
                 else
                 {
@@ -144,7 +146,9 @@ namespace Voxel.Module.Building
             {
                 var path1 = Path.Combine(Application.streamingAssetsPath, vox);
                 var www = new WWW(path1);
+                while (!www.isDone) { }
                 texts = www.bytes;
+                www.Dispose();
             }
             else
             {
