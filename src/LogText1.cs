@@ -30,7 +30,7 @@ public class LogText : MonoBehaviour
         
         if (type != LogType.Log)
         {
-            output = output + "[FF0000]"+ stackTrace + "[-]";
+            output = output.Insert(logString.Length, "[FF0000]"+ stackTrace + "[-]");
         }
         
         GetComponent<UILabel>().text = output;

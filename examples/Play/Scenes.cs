@@ -214,7 +214,7 @@ namespace Play
                 for (var i = 0; i < names.Length; i++)
                 {
                     var field = typeof(T).GetField(names[i]);
-                    field.SetValue(row, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, cells[i]) : Convert.ChangeType(cells[i], field.FieldType));
+                    field.SetValue(row, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, cells[i]) : Convert.ChangeType(cells[i], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 list.Add(row);
             });

@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): WWW, reading a local file path or file:// URL at once (no bytes when it cannot be read).
+// Stand-in for the Unity engine (UnityEngine): WWW, reading a local file path or file:// URL at once, so it is done as soon as it is made (no bytes when it cannot be read).
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -20,5 +20,14 @@ namespace UnityEngine
         }
 
         public byte[] bytes { get; private set; }
+
+        public bool isDone
+        {
+            get { return true; }
+        }
+
+        public void Dispose()
+        {
+        }
     }
 }

@@ -71,9 +71,11 @@ public class FlurryAgent : System.IDisposable
         {
             if (enabled)
             {
-                AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-                jo.Call("logEvent", eventId);
+                using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+                using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+                {
+                    jo.Call("logEvent", eventId);
+                }
             }
         }
         catch (System.Exception e)
@@ -127,7 +129,7 @@ public class FlurryAgent : System.IDisposable
     {
         try
         {
-            if (enabled)
+            if (FlurryAgent.enabled)
             {
                 this.cls_FlurryAgent.CallStatic("setLogEnabled", enabled);
             }

@@ -43,7 +43,7 @@ public class GpuTest : MonoBehaviour
     }
     void Update()
     {
-        level = 0;
+        level = SystemInfo.processorCount == 1 ? 4 : 0;
         if (texture != null)
         {
             for (int i = 0; i < 30; i++)

@@ -28,9 +28,10 @@ public class DebugProxy<T> : RealProxy
         try
         {
             Console.WriteLine("Before invoke: " + method.Name);
-            var result = method.Invoke(_instance, methodCall.InArgs);
+            var args = methodCall.Args;
+            var result = method.Invoke(_instance, args);
             Console.WriteLine("After invoke: " + method.Name);
-            return new ReturnMessage(result, null, 0, methodCall.LogicalCallContext, methodCall);
+            return new ReturnMessage(result, args, args.Length, methodCall.LogicalCallContext, methodCall);
 
         }
         catch (Exception e)

@@ -23,6 +23,8 @@ public class PrefabPool : MonoBehaviour
         {
             Destroy(obj);
         }
+        unused.Clear();
+        used.Clear();
     }
 
     // Use this for initialization
@@ -45,6 +47,7 @@ public class PrefabPool : MonoBehaviour
     {
         if (unused.Count == 0)
         {
+            if (!canGrow) return null;
             Fill(growSize);
         }
         GameObject obj = unused[unused.Count - 1];

@@ -57,7 +57,9 @@ public static class UnityUtils
         {
             string path = Path.Combine(Application.streamingAssetsPath + "/Config", fileName + ".txt");
             WWW www = new WWW(path);
+            while (!www.isDone) { }
             ms = new MemoryStream(www.bytes);
+            www.Dispose();
         }
         else
         {
@@ -110,9 +112,9 @@ public static class UnityUtils
                 if (bean.Name == null)
                 {
                     var t = bean.Component ?? m.PropertyType;
-                    if (m.GetValue(target, null) == null)
+                    if (m.GetValue(target, null) != null)
                     {
-                        throw new NotImplementedException();
+                        continue;
                     }
                     if (t.IsArray)
                     {
@@ -125,8 +127,9 @@ public static class UnityUtils
                     }
                     else if (t.IsSubclassOf(typeof(Object)))
                     {
-                        var comp = YcBehaviour.Root.GetComponentsInChildren(t, true)[0];
-                        m.SetValue(target, comp, null);
+                        var comps = YcBehaviour.Root.GetComponentsInChildren(t, true);
+                        if (comps.Length > 0)
+                            m.SetValue(target, comps[0], null);
                     }
                 }
                 else

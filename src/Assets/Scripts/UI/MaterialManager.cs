@@ -88,7 +88,9 @@ public class MaterialManager : MonoBehaviour
             if (Application.platform == RuntimePlatform.Android)
             {
                 WWW www = new WWW(filePath);
+                while (!www.isDone) { }
                 bytes = www.bytes;
+                www.Dispose();
             }
             else
             {

@@ -33,6 +33,7 @@ public class GGManager {
         {
 			AndroidJavaClass aj = new AndroidJavaClass("org.roid.sharp.ILBridge");
 			aj.CallStatic("mediaLoadNative");
+			aj.Dispose();
 				
         }
 
@@ -54,5 +55,6 @@ public class GGManager {
         {
 			aj.CallStatic("mediaLoopBanner", true);		
         }
+		aj.Dispose();
     }
 }

@@ -66,6 +66,7 @@ namespace Libs
                 if (DateTime.Now.Ticks - start > ticks)
                 {
                     yield return null;
+                    start = DateTime.Now.Ticks;
                 }
             }
         }
@@ -74,7 +75,7 @@ namespace Libs
         {
             if (Root == null)
             {
-                Root = transform.parent.root;
+                Root = transform.root;
             }
             UnityUtils.InjectFields(this);
             UnityUtils.InjectProperties(this);
