@@ -179,6 +179,7 @@ public class Daily : Libs.YcBehaviour , ISavable
 
 	void OnDisable ()
 	{
+		GetComponent<YcGroup> ().AfterEnable -= UpdateView;
 		GetReward ();
 	}
 

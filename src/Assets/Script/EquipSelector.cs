@@ -15,7 +15,7 @@ public class EquipSelector : YcBehaviour
 	{
 		_equip.EquipChanged += (i, item) =>
 		{
-			if(i==Item)
+			if(i==Item && Container != null)
 			{
 				Container.Current = item;
 				Count.Item = _equip[Item];

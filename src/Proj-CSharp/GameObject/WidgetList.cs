@@ -34,6 +34,7 @@ public class WidgetList : MonoBehaviour
         var widget = Array.Find(_widgets, i => i.Prefab.name == go.name);
         if (widget != null)
         {
+            widget.gameObjects.RemoveAll(r => !(r.Target as GameObject));
             if (widget.Singleton && widget.gameObjects.Count != 0)
             {
                 return false;

@@ -60,6 +60,7 @@ public class Guide : Libs.YcBehaviour {
             while (true) {
                 _total.x += Mathf.Abs(Camera.x - _last.x);
                 _total.y += Mathf.Abs(Camera.y - _last.y);
+                _last = new Vector2(Camera.x, Camera.y);
 
                 if (_total.magnitude > Goal) {
                     Finish();
@@ -97,6 +98,7 @@ public class Guide : Libs.YcBehaviour {
             while (true) {
                 _total.x += Mathf.Abs(Player.transform.position.x - _last.x);
                 _total.y += Mathf.Abs(Player.transform.position.z - _last.y);
+                _last = new Vector2(Player.transform.position.x, Player.transform.position.z);
 
                 if (_total.magnitude > 2) {
                     Hand.SetActiveRecursively(false);
@@ -273,7 +275,7 @@ public class Guide : Libs.YcBehaviour {
             Player.StartCoroutine(CheckFinish(instance));
 
             Circle.transform.position = new Vector3(instance.Bounds.center.x, 3, instance.Bounds.center.z);
-            Circle.GetComponent<SphereCollider>().radius = 4;
+            Circle.GetComponent<SphereCollider>().radius = Radius;
         }
 
         IEnumerator CheckFinish(BuildingInstance instance) {
@@ -351,7 +353,7 @@ public class Guide : Libs.YcBehaviour {
             Player.StartCoroutine(CheckFinish(instance));
 
             Circle.transform.position = new Vector3(instance.Bounds.center.x, 3, instance.Bounds.center.z);
-            Circle.GetComponent<SphereCollider>().radius = 4;
+            Circle.GetComponent<SphereCollider>().radius = Radius;
             instance.Free = true;
 
             Debug.Log("dev--Guide--QuickFinishTask--Play");
@@ -519,6 +521,7 @@ public class Guide : Libs.YcBehaviour {
             while (true) {
                 _total.x += Mathf.Abs(Target.position.x - _last.x);
                 _total.y += Mathf.Abs(Target.position.z - _last.y);
+                _last = new Vector2(Target.position.x, Target.position.z);
 
                 if (_total.magnitude > 4) {
                     break;
@@ -577,6 +580,7 @@ public class Guide : Libs.YcBehaviour {
         void OnBuildingFinish(BuildingInstance buildingInstance) {
             _finished = true;
             Manager.OnFinish -= OnBuildingFinish;
+            Manager.OnStart -= OnBuildingStart;
         }
 
         public override void Finish() {

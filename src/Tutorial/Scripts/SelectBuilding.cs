@@ -39,6 +39,7 @@ public class SelectBuilding : TutorialStep
     {
         if(UnlockLimit)
             BuildingManager.Limit = null;
+        _buildingMap.OnShowBuilding -= OnFinishBuilding;
         base.Finish(false);
     }
 }

@@ -47,10 +47,10 @@ public class TutorialStep : YcBehaviour
     public virtual void Finish(bool delay = true)
     {
         Debug.Log("dev--TutorialStep--Finish:"+delay);
-        Tutorial.StopAllCoroutines();
         gameObject.SetActiveRecursively(false);
         if (!finished)
         {
+            Tutorial.StopAllCoroutines();
             if (OnFinish != null)
             {
                 if(delay)

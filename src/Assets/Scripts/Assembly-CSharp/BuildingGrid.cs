@@ -90,7 +90,7 @@ public class BuildingGrid : YcBehaviour
 		});
 	}
 
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		BuildingFilter.OnFilterChanged -= new Action<string>(Refresh);
 	}

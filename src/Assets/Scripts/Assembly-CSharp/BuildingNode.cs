@@ -118,7 +118,7 @@ public class BuildingNode : YcBehaviour
 		BuildingFilter.OnFilterChanged += OnFilterChanged;
 	}
 
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		BuildingFilter.OnFilterChanged -= OnFilterChanged;
 	}

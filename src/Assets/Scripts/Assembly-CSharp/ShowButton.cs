@@ -34,7 +34,7 @@ public class ShowButton : MonoBehaviour
 		}
 		else
 		{
-			gameObject = GameObject.Find(ObjectName);
+			gameObject = GameObject.Find(ObjectName) ?? System.Array.Find(transform.root.GetComponentsInChildren<Transform>(true), t => t.name == ObjectName).gameObject;
 			MyDebuger.Debuger.Log(ObjectName + gameObject);
 		}
 		gameObject.SetActiveRecursively(true);

@@ -18,6 +18,11 @@ public class ExpNotify : YcBehaviour
         OnPlayerExpChanged(_player.Exp);
     }
 
+    void OnDestroy()
+    {
+        _player.ExpChanged -= OnPlayerExpChanged;
+    }
+
     private void OnPlayerExpChanged(int i)
     {
         if (_player.ExpMax == 0)

@@ -27,6 +27,11 @@ public class HoldNotifiy : YcBehaviour
         _controller.OnObjectRayHit += HoldDetect;
     }
 
+    void OnDestroy()
+    {
+        _controller.OnObjectRayHit -= HoldDetect;
+    }
+
     void HoldDetect(RaycastHit[] hits)
     {
             if (!CubeSelector.EnableHold)

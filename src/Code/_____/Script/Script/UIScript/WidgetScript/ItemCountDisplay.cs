@@ -141,5 +141,9 @@ public class ItemCountDisplay : YcBehaviour
         {
             player.Backpack.BlockCountChanged -= UpdateBlockCount;
         }
+        else if (Item != null && (Item.Info.Type == "Plant" || Item.Info.Type == "Animal"))
+        {
+            player.Backpack.ItemCountChanged -= UpdateItemCount;
+        }
     }
 }

@@ -14,6 +14,11 @@ public class LevelDisplay : YcBehaviour
         OnLevelChanged(_player.Level);
     }
 
+    void OnDestroy()
+    {
+        _player.LevelChanged -= OnLevelChanged;
+    }
+
     private void OnLevelChanged(int level)
     {
         GetComponent<UILabel>().text = string.Format("等级.{0}", level);
