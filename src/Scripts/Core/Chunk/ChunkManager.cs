@@ -52,7 +52,6 @@ public class ChunkManager : MonoBehaviour
 	}
     private void ChunkListener(object sender, EventArgs args)
     {
-        Voxel.World.ChunkManager manager = sender as Voxel.World.ChunkManager;
         Voxel.World.ChunkEventArgs cea  = args as Voxel.World.ChunkEventArgs;
         if (cea.Chunk.None)
         {
@@ -195,8 +194,8 @@ public class ChunkManager : MonoBehaviour
                     }
                 }
             }
-            bool hasMethod = !(_delList.Count == 0);
-            if (hasMethod) {
+            bool hasRemovals = !(_delList.Count == 0);
+            if (hasRemovals) {
                 if (BeforeRemove != null)
                 {
                     while (_delList.Count != 0)
