@@ -103,11 +103,11 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
     {
         //真实建造
         var blocks = buildingInfo.Data.Blocks;
-        var _rot = Quaternion.Euler(0, rotation, 0) * new Vector3(blocks.GetLength(0), blocks.GetLength(1), blocks.GetLength(2));
-        _rot.x = Mathf.Abs(_rot.x);
-        _rot.y = Mathf.Abs(_rot.y);
-        _rot.z = Mathf.Abs(_rot.z);
-        if (_rot != to - from)
+        var rotatedSize = Quaternion.Euler(0, rotation, 0) * new Vector3(blocks.GetLength(0), blocks.GetLength(1), blocks.GetLength(2));
+        rotatedSize.x = Mathf.Abs(rotatedSize.x);
+        rotatedSize.y = Mathf.Abs(rotatedSize.y);
+        rotatedSize.z = Mathf.Abs(rotatedSize.z);
+        if (rotatedSize != to - from)
         {
             Debug.Log((Quaternion.Euler(0, rotation, 0) * new Vector3(blocks.GetLength(0), blocks.GetLength(1), blocks.GetLength(2))));
             Debug.Log(to - from);
@@ -206,7 +206,7 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
                 var fillpos = new Vector3i((Config.ChunkX + x % Config.ChunkX) % Config.ChunkX, 1, (Config.ChunkZ + z % Config.ChunkZ) % Config.ChunkZ);
                 byte bottom = chunk.GetBlock(fillpos.x, 1, fillpos.z);
                 if (bottom == 0)
-                    bottom = 3;
+                    bottom = BlockInfo.TUDI;
                 for (int y = 1; y < buildingInstance.From.y; y++)
                 {
                     if (chunk.GetBlock(fillpos.x, y, fillpos.z) == 0)
@@ -276,7 +276,7 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
                 var fillpos = new Vector3i((Config.ChunkX + x % Config.ChunkX) % Config.ChunkX, 1, (Config.ChunkZ + z % Config.ChunkZ) % Config.ChunkZ);
                 byte bottom = chunk.GetBlock(fillpos.x, 1, fillpos.z);
                 if (bottom == 0)
-                    bottom = 3;
+                    bottom = BlockInfo.TUDI;
                 for (int y = 1; y < buildingInstance.From.y; y++)
                 {
                     if (chunk.GetBlock(fillpos.x, y, fillpos.z) == 0)
@@ -315,13 +315,13 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
         {
             return 0;
         }
-        var t = _world.Block[position];
+        var block = _world.Block[position];
         var item = new BlockItem
         {
             Info = new Item.ItemInfo
             {
                 Type = "Block",
-                MetaInfo = t
+                MetaInfo = block
             }
         };
 
@@ -340,7 +340,7 @@ public class BuildingManager : YcBehaviour, IEnumerable<BuildingInstance>, ISava
         {
             OnFinish(building);
         }
-        return t;
+        return block;
     }
     public void FinishBuilding(BuildingInstance building)
     {
