@@ -203,8 +203,7 @@ public class RenderManager : YcBehaviour
             _meshes = null ;
         }
 
-        var w = instance;
-        RenderManager manager = w.Target as RenderManager;
+        RenderManager manager = instance.Target as RenderManager;
         if (manager == null)
             return;
 
@@ -223,13 +222,13 @@ public class RenderManager : YcBehaviour
             RawMeshData rmd ;
             var max = new UnityEngine.Vector3();
             var min = new UnityEngine.Vector3();
-            bool at = false;
+            bool temporary = false;
             int count = Dll.Instance.GetVertexCount(data, 0);
                     Dll.Instance.GetMeshBounds(data,0,ref min,ref max);
             if (!_alloc || count >= 10000)
             {
                 rmd = new RawMeshData(count);
-                at = true;
+                temporary = true;
             }
             else
             {
@@ -241,7 +240,7 @@ public class RenderManager : YcBehaviour
              
             var mesh = chunkComponent.Opaque.mesh;
             rmd.ToMesh(mesh);
-            if (at)
+            if (temporary)
                 rmd.Dispose();
             mesh.bounds = new Bounds() { max = max, min = min };
 
@@ -249,13 +248,13 @@ public class RenderManager : YcBehaviour
                 RawMeshData rmd1 ;
                 var max1 = new UnityEngine.Vector3();
                 var min1 = new UnityEngine.Vector3();
-                bool at1 = false;
+                bool temporary1 = false;
                 int count1 = Dll.Instance.GetVertexCount(data, 1);
                     Dll.Instance.GetMeshBounds(data, 1, ref min1, ref max1);
                 if (!_alloc || count1 >= 10000)
                 {
                     rmd1 = new RawMeshData(count1);
-                    at1 = true;
+                    temporary1 = true;
                 }
                 else
                 {
@@ -276,20 +275,20 @@ public class RenderManager : YcBehaviour
                 {
                     chunkComponent.AlphaTest.mesh.Clear();
                 }
-                if (at1)
+                if (temporary1)
                     rmd1.Dispose();
             }
             {
                 RawMeshData rmd2;
                 var max2 = new UnityEngine.Vector3();
                 var min2 = new UnityEngine.Vector3();
-                bool at2 = false;
+                bool temporary2 = false;
                 int count2 = Dll.Instance.GetVertexCount(data, 2);
                 Dll.Instance.GetMeshBounds(data, 2, ref min2, ref max2);
                 if (!_alloc || count2 >= 10000)
                 {
                     rmd2 = new RawMeshData(count2);
-                    at2 = true;
+                    temporary2 = true;
                 }
                 else
                 {
@@ -310,7 +309,7 @@ public class RenderManager : YcBehaviour
                 {
                     chunkComponent.Transparent.mesh.Clear();
                 }
-                if (at2)
+                if (temporary2)
                     rmd2.Dispose();
             }
         }
@@ -324,13 +323,11 @@ public class RenderManager : YcBehaviour
     }
     void CheckMesh() 
     {
-        var sw = Stopwatch.StartNew();
-        int c = 0;
         if (data == System.IntPtr.Zero)
         {
             data = PopMesh();
         }
-        var seww = Stopwatch.StartNew() ;
+        var watch = Stopwatch.StartNew() ;
         while (data != System.IntPtr.Zero)
         {
             var vec3i = Vector3i.Zero;
@@ -341,12 +338,11 @@ public class RenderManager : YcBehaviour
             {
                 ReleaseMeshData(data);
             }
-            c++;
             data = System.IntPtr.Zero;
-            if (seww.ElapsedMilliseconds > maxTime) { break; }
+            if (watch.ElapsedMilliseconds > maxTime) { break; }
             data = PopMesh();
         }
-        seww.Stop();
+        watch.Stop();
 
 
     }
