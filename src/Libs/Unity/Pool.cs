@@ -50,12 +50,12 @@ namespace Libs.Unity
 
         public void Remove(T obj)
         {
-            var index = _used.Find(obj1 => obj1 == obj);
-            if (index != null)
+            var item = _used.Find(obj1 => obj1 == obj);
+            if (item != null)
             {
-                Reset(index);
-                _used.Remove(index);
-                _unused.Enqueue(index);
+                Reset(item);
+                _used.Remove(item);
+                _unused.Enqueue(item);
             }
         }
     }
