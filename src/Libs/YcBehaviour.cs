@@ -88,18 +88,18 @@ namespace Libs
 
         protected void Call(Action action, int time = 3, bool error = false)
         {
-            var time2 = Stopwatch.StartNew();
+            var watch = Stopwatch.StartNew();
             action();
-            if (time2.ElapsedMilliseconds > time && !error)
+            if (watch.ElapsedMilliseconds > time && !error)
             {
-                Debuger.Log(string.Format(" {0}: {1}ms", GetType(), time2.ElapsedMilliseconds));
+                Debuger.Log(string.Format(" {0}: {1}ms", GetType(), watch.ElapsedMilliseconds));
                 return;
             }
-            if (time2.ElapsedMilliseconds > time)
+            if (watch.ElapsedMilliseconds > time)
             {
                 try
                 {
-                    throw new Exception(string.Format(" {0}: {1}ms", GetType(), time2.ElapsedMilliseconds));
+                    throw new Exception(string.Format(" {0}: {1}ms", GetType(), watch.ElapsedMilliseconds));
                 }
                 catch (Exception e)
                 {
