@@ -54,16 +54,16 @@ namespace Voxel.Module.Building
                     {
                         var id = blocks[i, j, k];
                         if (id == 0) continue;
-                        var flag = true;
+                        var unlisted = true;
                         for (var l = 0; l < lis.Count; l++)
                         {
                             if (lis[l].real == id)
                             {
-                                flag = false;
+                                unlisted = false;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (unlisted)
                         {
                             lis.Add(new BlockReflect { current = id, real = id });
                         }
@@ -109,8 +109,7 @@ namespace Voxel.Module.Building
             int[] chunk;
             using (var inputStream = new MemoryStream(bytes))
             {
-                var origins = VoxImporter.FromMagica(new BinaryReader(inputStream), out chunk);
-                return origins;
+                return VoxImporter.FromMagica(new BinaryReader(inputStream), out chunk);
             }
         }
         public static byte[,,] LoadFastVolume(byte[] bytes)
@@ -141,22 +140,22 @@ namespace Voxel.Module.Building
         public static byte[,,] LoadVolume(string vox)
         {
             var sw = Stopwatch.StartNew();
-            byte[] texts;
+            byte[] bytes;
             if (Application.platform == RuntimePlatform.Android)
             {
                 var path1 = Path.Combine(Application.streamingAssetsPath, vox);
                 var www = new WWW(path1);
                 while (!www.isDone) { }
-                texts = www.bytes;
+                bytes = www.bytes;
                 www.Dispose();
             }
             else
             {
                 var path = Path.Combine(Application.streamingAssetsPath, vox);
-                texts = File.ReadAllBytes(path);
+                bytes = File.ReadAllBytes(path);
             }
 
-            var data = LoadVolume(texts);
+            var data = LoadVolume(bytes);
             var reflects = ReadReflects(vox, data);
             Apply(reflects, data);
             sw.Stop();
