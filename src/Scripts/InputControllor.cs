@@ -53,9 +53,7 @@ public class InputControllor : YcBehaviour, ITouchControllor
     {
         public int Compare(RaycastHit x, RaycastHit y)
         {
-            var a = x.distance - y.distance;
-
-            return Math.Sign(a);
+            return Math.Sign(x.distance - y.distance);
         }
     }
 
@@ -116,7 +114,6 @@ public class InputControllor : YcBehaviour, ITouchControllor
                 yield return new WaitForFixedUpdate();
 
                 raycastHits = Physics.RaycastAll(ray, RaycastDist, Layers);
-                var player = Array.FindIndex(raycastHits, hit => hit.transform == Player.transform);
                 Array.Sort(raycastHits, _comparer);
 
                 if (OnObjectRayHit != null)
@@ -158,10 +155,10 @@ public class InputControllor : YcBehaviour, ITouchControllor
             if (state.HasFlag(BlockState.CanBuild) && !state.HasFlag(BlockState.Untouchable))
             {
                 //建筑对应的id
-                var b = BuildingManager.PlaceBuildingBlock(v, BuildingManager.Find(v), 0);
-                if (b != 0)
+                var block = BuildingManager.PlaceBuildingBlock(v, BuildingManager.Find(v), 0);
+                if (block != 0)
                 {
-                    var soundName = BlockDef.List[b].PutSound;
+                    var soundName = BlockDef.List[block].PutSound;
                     if (!String.IsNullOrEmpty(soundName))
                     {
                         try
