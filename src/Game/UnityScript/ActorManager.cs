@@ -262,9 +262,9 @@ public class ActorManager : YcBehaviour, ISavable
             var actor = Infos[i];
             var realActor = Actors[i];
 
-            bool immitLoad = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(actor.Position.x, actor.Position.z), v) <= Dist;
+            bool inRange = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(actor.Position.x, actor.Position.z), v) <= Dist;
 
-            if (immitLoad)
+            if (inRange)
             {
                 // is not gen it
                 if (realActor == null || realActor.Info == null || realActor.Info != actor || !realActor.gameObject.activeSelf)
@@ -291,9 +291,9 @@ public class ActorManager : YcBehaviour, ISavable
             var actor = TempInfos[i];
             var realActor = TempActors[i];
 
-            bool immitLoad = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(actor.Position.x, actor.Position.z), v) <= Dist;
+            bool inRange = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(actor.Position.x, actor.Position.z), v) <= Dist;
 
-            if (immitLoad)
+            if (inRange)
             {
 
                 // is not gen it
