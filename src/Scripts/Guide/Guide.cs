@@ -595,8 +595,7 @@ public class Guide : Libs.YcBehaviour {
         }
         Platform.LogOnce("Tutorial_Complete");
 
-        string level = "game";
-        _op = Application.LoadLevelAsync(level);
+        _op = Application.LoadLevelAsync("game");
         yield return _op;
     }
 
