@@ -59,7 +59,7 @@ public class AchievementCell : Libs.YcBehaviour
                         break;
                 }
                 Pref.SetInt(Info.AchievementName, 2);
-                UpdateProcess();
+                UpdateProgress();
                 UpdateUi();
                 EventManager.Instance.Post("ClickAchievement");
             }
@@ -77,37 +77,37 @@ public class AchievementCell : Libs.YcBehaviour
         OnShowText(transform.parent.parent.parent.parent.parent);
     }
 
-    void UpdateProcess()
+    void UpdateProgress()
     {
-        var process = 0;
+        var progress = 0;
         switch (Info.Type)
         {
             case AchieveType.BlockCount:
-                process = _achievement.Data.UseBlock;
+                progress = _achievement.Data.UseBlock;
                 break;
             case AchieveType.BuildingCount:
-                process = _achievement.Data.FinishBuilding;
+                progress = _achievement.Data.FinishBuilding;
                 break;
             case AchieveType.AnimalCount:
-                process = _achievement.Data.PlaceAnimal;
+                progress = _achievement.Data.PlaceAnimal;
                 break;
             case AchieveType.LoginDay:
-                process = _achievement.Data.LoginDay;
+                progress = _achievement.Data.LoginDay;
                 break;
             case AchieveType.PlayTime:
-                process = (int)(_achievement.Data.PlayTime / 3600f);
+                progress = (int)(_achievement.Data.PlayTime / 3600f);
                 break;
             case AchieveType.Level:
-                process = _player.Level;
+                progress = _player.Level;
                 break;
         }
-        process = Mathf.Min(process, Info.TargetNum);
+        progress = Mathf.Min(progress, Info.TargetNum);
 
 
 
 
 
-        Bar.value = (float)process / Info.TargetNum;
+        Bar.value = (float)progress / Info.TargetNum;
         if (Bar.value < 0.01f)
         {
             Bar.foregroundWidget.alpha = 0f;
@@ -117,7 +117,7 @@ public class AchievementCell : Libs.YcBehaviour
             Bar.foregroundWidget.alpha = 1f;
         }
 
-        BarLabel.text = string.Format("{0}/{1}", process, Info.TargetNum);
+        BarLabel.text = string.Format("{0}/{1}", progress, Info.TargetNum);
     }
 
     void UpdateUi()
@@ -143,7 +143,7 @@ public class AchievementCell : Libs.YcBehaviour
     void OnEnable()
     {
 
-        UpdateProcess();
+        UpdateProgress();
         UpdateUi();
     }
 
@@ -166,7 +166,7 @@ public class AchievementCell : Libs.YcBehaviour
                 break;
         }
         Pref.SetInt(Info.AchievementName, 2);
-        UpdateProcess();
+        UpdateProgress();
         UpdateUi();
         EventManager.Instance.Post("ClickAchievement");
     }
