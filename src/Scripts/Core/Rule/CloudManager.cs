@@ -27,9 +27,9 @@ public class CloudManager : YcBehaviour
     {
         int x = chunk.Position.x;
         int z = chunk.Position.y;
-        int ss = Size * Scale;
+        int span = Size * Scale;
 
-        if (x % ss != 0 || z % ss != 0)
+        if (x % span != 0 || z % span != 0)
             yield break;
 
         Vector2i position = chunk.Position;
@@ -59,9 +59,9 @@ public class CloudManager : YcBehaviour
     {
         int x = chunk.Position.x;
         int z = chunk.Position.y;
-        int ss = Size * Scale;
+        int span = Size * Scale;
 
-        if (x % ss != 0 || z % ss != 0)
+        if (x % span != 0 || z % span != 0)
             return;
         if (!clouds.ContainsKey(chunk.Position)) return;
         Destroy(clouds[chunk.Position]);
