@@ -109,16 +109,16 @@ namespace Voxel.World.Block
             }
 
             BlockAtlas = new Atlas(BlockAtlasConfig.Atlas.text);
-            float width1 = BlockAtlasConfig.Texture.width;
-            float height1 = BlockAtlasConfig.Texture.height;
+            float width = BlockAtlasConfig.Texture.width;
+            float height = BlockAtlasConfig.Texture.height;
             for (var i = 0; i < BlockAtlas.Images.Count; i++)
             {
                 var imageRegion = BlockAtlas.Images[i];
 
-                var xIndex = imageRegion.X / width1;
-                var yIndex = imageRegion.Y / height1;
+                var left = imageRegion.X / width;
+                var top = imageRegion.Y / height;
 
-                Sprites[imageRegion.Name] = new Vector4(xIndex, 1 - yIndex - imageRegion.SizeY / height1, imageRegion.SizeX / width1, imageRegion.SizeY / height1);
+                Sprites[imageRegion.Name] = new Vector4(left, 1 - top - imageRegion.SizeY / height, imageRegion.SizeX / width, imageRegion.SizeY / height);
             }
             
             UnityUtils.ReadCsv(blocks, LoadBlocks);
