@@ -63,11 +63,11 @@ public class CubeSelector : YcBehaviour
         {
             _world = Root.GetComponentInChildren<UnityWorld>();
         }
-        var iativ = GetComponent<InteractAble>();
+        var interactAble = GetComponent<InteractAble>();
         _source = GetComponent<AudioSource>();
-        iativ.SelectAction += OnSelect;
-        iativ.ClickAction += OnClick;
-        iativ.HoldAction += OnHold;
+        interactAble.SelectAction += OnSelect;
+        interactAble.ClickAction += OnClick;
+        interactAble.HoldAction += OnHold;
     }
 
     void PlayRemoveSound(UnityWorld unityWorld, UnityWorld.BlockEvent blockEvent)
@@ -202,8 +202,7 @@ public class CubeSelector : YcBehaviour
         }
         if (item.Use(player.GetComponent<Player>()))
         {
-            byte value = (byte)item.Info.MetaInfo;
-            _world.AddBlock(pos, value);
+            _world.AddBlock(pos, (byte)item.Info.MetaInfo);
             if (BlockAdded != null)
                 BlockAdded();
         }
