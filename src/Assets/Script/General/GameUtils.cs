@@ -32,7 +32,7 @@ namespace Voxel.World
 
         public static Vector3 ToBlockCenter(this Vector3i position)
         {
-            return (Vector3) position + new Vector3(0.5f, 0.5f, 0.5f);
+            return position + new Vector3(0.5f, 0.5f, 0.5f);
         }
 
         public static Vector3 ToBlockCenter(Vector3 position)
@@ -106,9 +106,9 @@ namespace Voxel.World
 
                 for (int i = 0; i < push.Length; i++)
                 {
-                    var moveUp = push[i];
-                    var p = target + moveUp;
-                    if (visited.Contains(p) || !b.Contains((Vector3)p))
+                    var direction = push[i];
+                    var p = target + direction;
+                    if (visited.Contains(p) || !b.Contains(p))
                     {
                         continue;
                     }
