@@ -44,8 +44,7 @@ public class FPSDisplay : YcBehaviour
         if(skip % 5 == 0){
             _drawcall = 0;
             _vertexCount = 0;
-            var u = transform.root;
-            foreach (var renderer in u.GetComponentsInChildren<MeshRenderer>())
+            foreach (var renderer in transform.root.GetComponentsInChildren<MeshRenderer>())
             {
                 if (renderer.isVisible)
                 {

@@ -37,9 +37,8 @@ public class Tutorial : MonoBehaviour
 
     IEnumerator Start()
     {
-        var chaps = Chapters;
-        Debug.Log("dev--Tutorial--Start:" + chaps.Length);
-        foreach (var chap in chaps)
+        Debug.Log("dev--Tutorial--Start:" + Chapters.Length);
+        foreach (var chap in Chapters)
         {
             chap.gameObject.SetActiveRecursively(false);
         }

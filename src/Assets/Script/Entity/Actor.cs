@@ -66,8 +66,7 @@ public class Actor : Libs.YcBehaviour
 
     public virtual void UpdatePosition()
     {
-        Vector3i pos = Voxel.World.GameUtils.ObjectToWorld(transform.position);
-        Position = pos;
+        Position = Voxel.World.GameUtils.ObjectToWorld(transform.position);
         Info.Position = transform.position;
         Info.Rotation = transform.rotation;
     }

@@ -168,8 +168,7 @@ public static class UnityUtils
                         var comps = YcBehaviour.Root.GetComponentsInChildren(t, true);
                         if (comps.Length > 0)
                         {
-                            var comp = comps[0];
-                            m.SetValue(target, comp);
+                            m.SetValue(target, comps[0]);
                         }
                     }
                 }
