@@ -9,7 +9,7 @@ namespace Voxel.World.Manager
 {
     public class SPhysicManager : MonoBehaviour, IManager
     {
-        private const int T = 20;
+        private const int KeepTicks = 20;
         public GameObject BlockProto;
         private GameObject _blockCollsions;
         private readonly List<CollisionBox> _collisions = new List<CollisionBox>();
@@ -50,7 +50,7 @@ namespace Voxel.World.Manager
                 box = Instantiate(BlockProto, GameUtils.ToBlockCenter(block), Quaternion.identity) as GameObject;
             }
 
-            _collisions.Add(new CollisionBox(box, T, block));
+            _collisions.Add(new CollisionBox(box, KeepTicks, block));
 
         }
 
@@ -84,7 +84,7 @@ namespace Voxel.World.Manager
                 for (int i = 0; i < _collisions.Count; i++)
                 {
                     var box = _collisions[i];
-                    box.Tick = HaveBox(box.Position) ? T : 0;
+                    box.Tick = HaveBox(box.Position) ? KeepTicks : 0;
                     _collisions[i] = box;
                 }
 
