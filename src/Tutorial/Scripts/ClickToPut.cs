@@ -71,14 +71,14 @@ public class ClickToPut : TutorialStep
         }
         begin.y = sy;
         end.y = sy + size.y;
-        var info2 = _manager.Find((begin + end) / 2);
-        if (info2 != null)
-            _manager.Remove(info2);
+        var existing = _manager.Find((begin + end) / 2);
+        if (existing != null)
+            _manager.Remove(existing);
         var building = _manager.Add(begin, end, 0, info);
         building.Free = true;
         _display.Lock = building;
 
-        _center = (Vector3)(begin + end);
+        _center = begin + end;
         _center /= 2;
 
         Tutorial.StartCoroutine(LookAtBuilding());
