@@ -17,10 +17,10 @@ public class SelectBuilding : TutorialStep
     {
         gameObject.SetActiveRecursively(false);
         Chapter.AlwaysShow.SetActiveRecursively(false);
-        _buildingMap.OnShowBuilding += OnFinishBuilding;
+        _buildingMap.OnShowBuilding += OnShowBuilding;
     }
 
-    private void OnFinishBuilding(BuildingInfo info)
+    private void OnShowBuilding(BuildingInfo info)
     {
         if (info.BuildingName == TargetBuilding)
         {
@@ -39,7 +39,7 @@ public class SelectBuilding : TutorialStep
     {
         if(UnlockLimit)
             BuildingManager.Limit = null;
-        _buildingMap.OnShowBuilding -= OnFinishBuilding;
+        _buildingMap.OnShowBuilding -= OnShowBuilding;
         base.Finish(false);
     }
 }
