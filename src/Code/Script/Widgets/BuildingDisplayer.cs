@@ -44,14 +44,14 @@ public class BuildingDisplayer : YcBehaviour
     {
         try
         {
-            var thisTarget = _building.Data.Blocks;
-            var blocks = new byte[thisTarget.Length];
+            var buildingBlocks = _building.Data.Blocks;
+            var blocks = new byte[buildingBlocks.Length];
             
-            Buffer.BlockCopy(thisTarget, 0, blocks, 0, 1 * thisTarget.GetLength(0) * thisTarget.GetLength(1) * thisTarget.GetLength(2));
+            Buffer.BlockCopy(buildingBlocks, 0, blocks, 0, 1 * buildingBlocks.GetLength(0) * buildingBlocks.GetLength(1) * buildingBlocks.GetLength(2));
 
             GetComponent<MeshRenderer>().enabled = false;
             _callback = new DllLoader.GraphicReceiver(ReceiveMesh);
-            Dll.Instance.GenerateCustomMesh(blocks, thisTarget.GetLength(0), thisTarget.GetLength(1), thisTarget.GetLength(2), _callback);
+            Dll.Instance.GenerateCustomMesh(blocks, buildingBlocks.GetLength(0), buildingBlocks.GetLength(1), buildingBlocks.GetLength(2), _callback);
         }
         catch (Exception e)
         {
@@ -69,10 +69,10 @@ public class BuildingDisplayer : YcBehaviour
     [MethodImpl(MethodImplOptions.Synchronized)]
     private void ReceiveMesh(Vector2i xy, IntPtr data)
     {
-        var thisTarget = _building.Data.Blocks;
-        Vector3 offset = new Vector3(thisTarget.GetLength(0) / 2.0f,
-                thisTarget.GetLength(1) / 2.0f,
-                thisTarget.GetLength(2) / 2.0f);
+        var buildingBlocks = _building.Data.Blocks;
+        Vector3 offset = new Vector3(buildingBlocks.GetLength(0) / 2.0f,
+                buildingBlocks.GetLength(1) / 2.0f,
+                buildingBlocks.GetLength(2) / 2.0f);
 
         int size = Dll.Instance.GetVertexCount(data, 0);
         RawMeshData srf = new RawMeshData(size);
@@ -106,11 +106,11 @@ public class BuildingDisplayer : YcBehaviour
 
         mesh.RecalculateBounds();
         transform.localScale = Vector3.one;
-        var sub = Bounds.bounds.size;
-        sub.Scale(new Vector3(1 / Bounds.transform.lossyScale.x, 1 / Bounds.transform.lossyScale.y,
+        var boxSize = Bounds.bounds.size;
+        boxSize.Scale(new Vector3(1 / Bounds.transform.lossyScale.x, 1 / Bounds.transform.lossyScale.y,
             1 / Bounds.transform.lossyScale.z));
-        var size2 = mesh.bounds.size;
-        var scale = Mathf.Min(Mathf.Min(sub.x / size2.x, sub.y / size2.y), sub.z / size2.z);
+        var meshSize = mesh.bounds.size;
+        var scale = Mathf.Min(Mathf.Min(boxSize.x / meshSize.x, boxSize.y / meshSize.y), boxSize.z / meshSize.z);
         transform.localScale = new Vector3(scale, scale, scale);
         srf.Dispose();
         liquid.Dispose();
