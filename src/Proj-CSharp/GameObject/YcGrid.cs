@@ -24,7 +24,7 @@ public class YcGrid : MonoBehaviour
         GameObject obj;
         if (i >= _grid.GetChildList().size)
         {
-            obj = Instantiate(prefab as GameObject, Vector3.zero, Quaternion.identity) as GameObject;
+            obj = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
             _grid.AddChild(obj.transform);
         }
         else

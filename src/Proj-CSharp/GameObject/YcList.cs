@@ -6,7 +6,7 @@ public class YcList : MonoBehaviour
     void Awake()
     {
         int childs = transform.childCount;
-        float width = (float)Container.width / (float)childs;
+        float width = (float)Container.width / childs;
         for (int i = childs - 1; i >= 0; --i)
         {
             Transform t = transform.GetChild(i);
