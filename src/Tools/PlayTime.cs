@@ -9,8 +9,8 @@ public class PlayTime : SingletonScript<PlayTime>
         if (time >= 60f)
         {
             time -= 60f;
-            int num = Pref.GetInt("PlayMinuteNum") + 1;
-            Pref.SetInt("PlayMinuteNum", num);
+            int minutes = Pref.GetInt("PlayMinuteNum") + 1;
+            Pref.SetInt("PlayMinuteNum", minutes);
             EventManager.Instance.Post<string>("UpdateDailyMission");
         }
     }

@@ -138,8 +138,8 @@ public class Daily : Libs.YcBehaviour , ISavable
 
 		Infos [Today].Get.SetActiveRecursively (true);
 		if (Today == 6) {
-			var a = Pref.GetInt ("Daily7", 0);
-			if (a % 2 == 0) {
+			var day7Count = Pref.GetInt ("Daily7", 0);
+			if (day7Count % 2 == 0) {
 				Reward.Count.text = "x 100";
 				Reward.Item.spriteName = "day7b";
 				Reward.Item.atlas = Infos [1].Sprite.atlas;
@@ -152,7 +152,7 @@ public class Daily : Libs.YcBehaviour , ISavable
 				Reward.Panel.SetActiveRecursively (true);
 				Save ();
 			}
-			Pref.SetInt ("Daily7", a + 1);
+			Pref.SetInt ("Daily7", day7Count + 1);
 
 		} else {
 

@@ -22,7 +22,7 @@ public class TexturePacker : MonoBehaviour
 
     public void Awake()
     {
-        List<Rect> rr = new List<Rect>();
+        List<Rect> rectList = new List<Rect>();
         ReadCsv(Config, (strings) =>
         {
             var name = strings[0].Replace("\"", string.Empty);
@@ -45,9 +45,9 @@ public class TexturePacker : MonoBehaviour
             h /= PackedTexture.height;
             var rect = new Rect(x, 1 - y - h, w, h);
             rects[name] = rect;
-            rr.Add(rect);
+            rectList.Add(rect);
         });
-        Rects = rr.ToArray();
+        Rects = rectList.ToArray();
         PassToNative();
     }
 
