@@ -55,11 +55,11 @@ public class MapPanel : YcPanel
         direction.y = 0;
         direction = direction.normalized;
         Center.transform.position += direction * axis.z + new Vector3(direction.z, 0, -direction.x) * axis.x;
-        var h = new Vector2i((int)Hint.transform.position.x, (int)Hint.transform.position.z);
-        var p = new Vector2i(player.Position.x, player.Position.z);
-        if (cost != teleportConfig.CalcCost(p, h))
+        var dest = new Vector2i((int)Hint.transform.position.x, (int)Hint.transform.position.z);
+        var orig = new Vector2i(player.Position.x, player.Position.z);
+        if (cost != teleportConfig.CalcCost(orig, dest))
         {
-            cost = teleportConfig.CalcCost(p, h);
+            cost = teleportConfig.CalcCost(orig, dest);
             CostLabel.text = string.Format("出发! [金币] {0}", cost);
         }
 

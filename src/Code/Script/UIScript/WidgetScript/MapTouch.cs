@@ -87,11 +87,11 @@ public class MapTouch : YcBehaviour
         Vector3 pos = UICamera.currentCamera.ScreenToWorldPoint(Camera.Camera.WorldToScreenPoint(Hint.transform.position));
         pos.z = 0;
         HintUI.transform.position = pos;
-        Vector3 pos2 = UICamera.currentCamera.ScreenToWorldPoint(Camera.Camera.WorldToScreenPoint(player.transform.position));
-        pos2.z = 0;
-        PlayerUI.transform.position = pos2;
+        Vector3 playerPos = UICamera.currentCamera.ScreenToWorldPoint(Camera.Camera.WorldToScreenPoint(player.transform.position));
+        playerPos.z = 0;
+        PlayerUI.transform.position = playerPos;
 
-        var v = Camera.CheckVisible(Hint.transform.position);
+        var hintVisible = Camera.CheckVisible(Hint.transform.position);
         if (!_bubble)
         {
             Hint.SetActiveRecursively(false);
@@ -99,8 +99,8 @@ public class MapTouch : YcBehaviour
         }
         else
         {
-            Hint.SetActiveRecursively(v);
-            HintUI.SetActiveRecursively(v);
+            Hint.SetActiveRecursively(hintVisible);
+            HintUI.SetActiveRecursively(hintVisible);
         }
         PlayerUI.SetActiveRecursively(Camera.CheckVisible(player.transform.position));
 
