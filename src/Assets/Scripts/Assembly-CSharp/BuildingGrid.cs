@@ -43,11 +43,10 @@ public class BuildingGrid : YcBehaviour
 			BuildingFilter.Current = "ALL";
 			return;
 		}
-		BuildingNode[] componentsInChildren = GetComponentsInChildren<BuildingNode>();
+		BuildingNode[] nodes = GetComponentsInChildren<BuildingNode>();
 		if (BuildingFilter.Current == "ALL")
 		{
-			BuildingNode[] array = componentsInChildren;
-			foreach (BuildingNode buildingNode in array)
+			foreach (BuildingNode buildingNode in nodes)
 			{
 				if (buildingNode.Building.BuildingType == "Guide")
 				{
@@ -59,24 +58,23 @@ public class BuildingGrid : YcBehaviour
 			}
 			return;
 		}
-		BuildingNode[] array2 = componentsInChildren;
-		foreach (BuildingNode buildingNode2 in array2)
+		foreach (BuildingNode buildingNode in nodes)
 		{
-			bool flag = buildingNode2.Building.BuildingType == BuildingFilter.Current;
-			if (buildingNode2.Building.BuildingType == "Guide")
+			bool shown = buildingNode.Building.BuildingType == BuildingFilter.Current;
+			if (buildingNode.Building.BuildingType == "Guide")
 			{
-				buildingNode2.gameObject.SetActiveRecursively(false);
+				buildingNode.gameObject.SetActiveRecursively(false);
 				continue;
 			}
 			if (BuildingFilter.Current == "ALL")
 			{
-				flag = true;
+				shown = true;
 			}
-			if (flag)
+			if (shown)
 			{
-				buildingNode2.UpdateView();
+				buildingNode.UpdateView();
 			}
-			buildingNode2.gameObject.SetActiveRecursively(flag);
+			buildingNode.gameObject.SetActiveRecursively(shown);
 		}
 	}
 
@@ -92,7 +90,7 @@ public class BuildingGrid : YcBehaviour
 
 	private void OnDestroy()
 	{
-		BuildingFilter.OnFilterChanged -= new Action<string>(Refresh);
+		BuildingFilter.OnFilterChanged -= Refresh;
 	}
 
 	private void UpdateList(IList<string> buildings)
@@ -112,13 +110,12 @@ public class BuildingGrid : YcBehaviour
 			{
 				continue;
 			}
-			string b = buildings[i];
-			GameObject gameObject = NGUITools.AddChild(base.gameObject, prefab);
-			gameObject.transform.localScale = Vector3.one;
-			PrefabLoader.Loaders[prefab.name](gameObject, b);
+			GameObject node = NGUITools.AddChild(base.gameObject, prefab);
+			node.transform.localScale = Vector3.one;
+			PrefabLoader.Loaders[prefab.name](node, buildings[i]);
 			if (EditorMode)
 			{
-				gameObject.transform.localScale = Vector3.one * 3f;
+				node.transform.localScale = Vector3.one * 3f;
 			}
 		}
 	}
@@ -131,14 +128,13 @@ public class BuildingGrid : YcBehaviour
 			{
 				continue;
 			}
-			string b = buildings[i];
-			GameObject gameObject = NGUITools.AddChild(base.gameObject, prefab);
-			gameObject.transform.localScale = Vector3.one;
-			PrefabLoader.Loaders[prefab.name](gameObject, b);
+			GameObject node = NGUITools.AddChild(base.gameObject, prefab);
+			node.transform.localScale = Vector3.one;
+			PrefabLoader.Loaders[prefab.name](node, buildings[i]);
 			yield return null;
 			if (EditorMode)
 			{
-				gameObject.transform.localScale = Vector3.one * 3f;
+				node.transform.localScale = Vector3.one * 3f;
 			}
 		}
 	}
