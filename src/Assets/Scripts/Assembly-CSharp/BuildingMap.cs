@@ -40,7 +40,7 @@ public class BuildingMap : YcPanel
 		if (building != null)
 		{
 			Building = building;
-			buildingPos = (UnityEngine.Vector3)player.Position;
+			buildingPos = player.Position;
 			displayer.Blocks = building.Data.Blocks;
 			displayer.Rotation = 0;
 			displayer.UpdateBuilding();
@@ -66,35 +66,35 @@ public class BuildingMap : YcPanel
 
 	public void Update()
 	{
-		UnityEngine.Vector3 a = new UnityEngine.Vector3(Joystick.Axis.x * Speed, 0f, Joystick.Axis.y * Speed);
-		UnityEngine.Vector3 value = buildingPos + a;
+		UnityEngine.Vector3 move = new UnityEngine.Vector3(Joystick.Axis.x * Speed, 0f, Joystick.Axis.y * Speed);
+		UnityEngine.Vector3 wanted = buildingPos + move;
 		UnityEngine.Vector3 position = player.transform.position;
 		position.y = 0f;
 		if (Bounds != null)
 		{
-			UnityEngine.Vector3 vector = position + UnityEngine.Vector3.ClampMagnitude(value - position, UnityEngine.Mathf.Clamp((float)player.Area - param, 2.5f, player.Area) * 25f);
-			if (Bounds.bounds.Contains(vector))
+			UnityEngine.Vector3 clamped = position + UnityEngine.Vector3.ClampMagnitude(wanted - position, UnityEngine.Mathf.Clamp(player.Area - param, 2.5f, player.Area) * 25f);
+			if (Bounds.bounds.Contains(clamped))
 			{
-				buildingPos = vector;
+				buildingPos = clamped;
 			}
 			else
 			{
-				buildingPos = Bounds.ClosestPointOnBounds(vector);
+				buildingPos = Bounds.ClosestPointOnBounds(clamped);
 			}
 		}
 		else
 		{
-			buildingPos = position + UnityEngine.Vector3.ClampMagnitude(value - position, UnityEngine.Mathf.Clamp((float)player.Area - param, 2.5f, player.Area) * 25f);
+			buildingPos = position + UnityEngine.Vector3.ClampMagnitude(wanted - position, UnityEngine.Mathf.Clamp(player.Area - param, 2.5f, player.Area) * 25f);
 		}
 		displayer.Position = buildingPos;
-		displayer.UpdatePosition(a.magnitude <= 0.1f);
+		displayer.UpdatePosition(move.magnitude <= 0.1f);
 	}
 
 	public BuildingInstance Build(bool free = false)
 	{
 		if (UnityEngine.Time.realtimeSinceStartup - _lastBuild < 0.05f)
 		{
-			MyDebuger.Debuger.LogWarning((object)"TO FAST");
+			MyDebuger.Debuger.LogWarning("TO FAST");
 			return null;
 		}
 		_lastBuild = UnityEngine.Time.realtimeSinceStartup;
@@ -106,18 +106,18 @@ public class BuildingMap : YcPanel
 				player.Backpack.Gem -= Building.CostGem;
 				player.Backpack.Gold -= Building.CostGold;
 			}
-			Vector3i vector3i = GameUtils.ObjectToWorld(displayer.Bounds.min);
-			Vector3i vector3i2 = GameUtils.ObjectToWorld(displayer.Bounds.max);
-			Vector3i vector3i3 = vector3i2 - vector3i;
-			if (vector3i3.x * vector3i3.y * vector3i3.z != displayer.Blocks.Length)
+			Vector3i min = GameUtils.ObjectToWorld(displayer.Bounds.min);
+			Vector3i max = GameUtils.ObjectToWorld(displayer.Bounds.max);
+			Vector3i size = max - min;
+			if (size.x * size.y * size.z != displayer.Blocks.Length)
 			{
-				MyDebuger.Debuger.LogWarning((object)$"minmax:{displayer.Bounds.min}  {displayer.Bounds.max}");
-				MyDebuger.Debuger.LogError((object)$"{vector3i2 - vector3i} - {new Vector3i(displayer.Blocks.GetLength(0), displayer.Blocks.GetLength(1), displayer.Blocks.GetLength(2))}");
-				MyDebuger.Debuger.LogError((object)$"{vector3i3.x * vector3i3.y * vector3i3.z} - {displayer.Blocks.Length}");
-				MyDebuger.Debuger.LogError((object)$"extends {displayer.Bounds.extents}");
+				MyDebuger.Debuger.LogWarning($"minmax:{displayer.Bounds.min}  {displayer.Bounds.max}");
+				MyDebuger.Debuger.LogError($"{max - min} - {new Vector3i(displayer.Blocks.GetLength(0), displayer.Blocks.GetLength(1), displayer.Blocks.GetLength(2))}");
+				MyDebuger.Debuger.LogError($"{size.x * size.y * size.z} - {displayer.Blocks.Length}");
+				MyDebuger.Debuger.LogError($"extends {displayer.Bounds.extents}");
 				throw new Exception();
 			}
-			return buildingManager.Add(vector3i, vector3i2, displayer.Rotation, Building, false);
+			return buildingManager.Add(min, max, displayer.Rotation, Building, false);
 		}
 		Platform.ShowMessage("Can Not be Placed Here, Choose Other Place.");
 		return null;
