@@ -142,10 +142,10 @@ public class BuildingFinishView : YcPanel
 		_rotation += Speed * Time.deltaTime;
 		if (_buildingInstance != null)
 		{
-			float num = _buildingInstance.Bounds.extents.x * Dist;
-			float num2 = _buildingInstance.Bounds.center.y + _buildingInstance.Bounds.extents.x * Height;
+			float radius = _buildingInstance.Bounds.extents.x * Dist;
+			float y = _buildingInstance.Bounds.center.y + _buildingInstance.Bounds.extents.x * Height;
 			CloseText.gameObject.SetActiveRecursively(Time.realtimeSinceStartup - time >= TimeThreshold);
-			FinishCamera.transform.localPosition = new Vector3(num * Mathf.Cos(_rotation), num2, num * Mathf.Sin(_rotation));
+			FinishCamera.transform.localPosition = new Vector3(radius * Mathf.Cos(_rotation), y, radius * Mathf.Sin(_rotation));
 		}
 		CloseText.gameObject.SetActiveRecursively(Time.realtimeSinceStartup - time >= TimeThreshold);
 	}
@@ -161,10 +161,10 @@ public class BuildingFinishView : YcPanel
 
 	public void OnShowText(Transform parent)
 	{
-		UILabel[] componentsInChildren = parent.transform.GetComponentsInChildren<UILabel>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		UILabel[] labels = parent.transform.GetComponentsInChildren<UILabel>();
+		for (int i = 0; i < labels.Length; i++)
 		{
-			Debug.Log("字体父对象的名字是：" + componentsInChildren[i].transform.parent.name + "字体的名字是：" + componentsInChildren[i].transform.name + "字体是" + componentsInChildren[i].text);
+			Debug.Log("字体父对象的名字是：" + labels[i].transform.parent.name + "字体的名字是：" + labels[i].transform.name + "字体是" + labels[i].text);
 		}
 	}
 }

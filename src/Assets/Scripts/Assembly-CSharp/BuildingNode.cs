@@ -60,10 +60,10 @@ public class BuildingNode : YcBehaviour
 			{
 				Level.text = $"等级. {_building.Level}";
 			}
-			bool flag = _building.GainGold == 0 && _building.GainExp == 0;
+			bool noGain = _building.GainGold == 0 && _building.GainExp == 0;
 			if (Gain != null)
 			{
-				if (flag)
+				if (noGain)
 				{
 					Gain.alignment = NGUIText.Alignment.Center;
 					Gain.text = $"剩余:\n[FFC90E]{UnityEngine.Mathf.Max(_buildingManager.GetMaxCount(_building) - _buildingManager.GetCount(_building.BuildingName), 0)}[-]";
@@ -71,17 +71,17 @@ public class BuildingNode : YcBehaviour
 				else
 				{
 					Gain.alignment = NGUIText.Alignment.Left;
-					string text = string.Empty;
+					string gold = string.Empty;
 					if (_building.GainGold != 0)
 					{
-						text = $"[金币][sub]+{_building.GainGold}[/sub]\n";
+						gold = $"[金币][sub]+{_building.GainGold}[/sub]\n";
 					}
-					string text2 = string.Empty;
+					string exp = string.Empty;
 					if (_building.GainExp != 0)
 					{
-						text2 = $"[经验][sub]+{_building.GainExp}[/sub]";
+						exp = $"[经验][sub]+{_building.GainExp}[/sub]";
 					}
-					Gain.text = text + text2;
+					Gain.text = gold + exp;
 				}
 			}
 			if (BuildingCount != null)
@@ -106,9 +106,9 @@ public class BuildingNode : YcBehaviour
 		{
 			PrefabLoader.Loaders["BuildingNode2"] = delegate(GameObject obj, string name)
 			{
-				BuildingNode component = obj.GetComponent<BuildingNode>();
-				component.Building = component._buildingManager.Repertory[name];
-				component.BuildingNew = name + "_New";
+				BuildingNode node = obj.GetComponent<BuildingNode>();
+				node.Building = node._buildingManager.Repertory[name];
+				node.BuildingNew = name + "_New";
 			};
 		}
 	}
@@ -153,7 +153,7 @@ public class BuildingNode : YcBehaviour
 		}
 		catch (Exception ex)
 		{
-			MyDebuger.Debuger.LogError((object)ex);
+			MyDebuger.Debuger.LogError(ex);
 		}
 	}
 

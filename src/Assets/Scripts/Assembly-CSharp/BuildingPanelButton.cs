@@ -20,7 +20,7 @@ public class BuildingPanelButton : YcBehaviour
 
 	private void UpdateNum()
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < _manager.Repertory.Buildings.Count; i++)
 		{
 			BuildingInfo buildingInfo = _manager.Repertory.Buildings[i];
@@ -29,18 +29,18 @@ public class BuildingPanelButton : YcBehaviour
 				string key = buildingInfo.BuildingName + "_New";
 				if (Pref.GetInt(key, 0) == 0)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		Pref.SetInt("NewBuilding", num);
+		Pref.SetInt("NewBuilding", count);
 	}
 
 	private void Update()
 	{
 		UpdateNum();
-		int @int = Pref.GetInt("NewBuilding");
-		Red.SetActiveRecursively(@int != 0);
-		Num.text = @int.ToString();
+		int count = Pref.GetInt("NewBuilding");
+		Red.SetActiveRecursively(count != 0);
+		Num.text = count.ToString();
 	}
 }
