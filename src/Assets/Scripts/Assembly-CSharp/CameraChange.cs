@@ -12,7 +12,7 @@ public class CameraChange : YcBehaviour
 	public void Start()
 	{
 		button = GetComponent<UIButton>();
-		button.onClick.Add(new EventDelegate((EventDelegate.Callback)delegate
+		button.onClick.Add(new EventDelegate(delegate
 		{
 			_camera.FirstPerson = !_camera.FirstPerson;
 		}));

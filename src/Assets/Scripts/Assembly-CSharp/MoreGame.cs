@@ -14,7 +14,7 @@ public class MoreGame : MonoBehaviour
 		{
 			Red.SetActiveRecursively(Pref.GetInt("MoreGameClicked", 0) == 0);
 		}
-		base.GetComponent<UIButton>().onClick.Add(new EventDelegate((EventDelegate.Callback)delegate
+		base.GetComponent<UIButton>().onClick.Add(new EventDelegate(delegate
 		{
 			if (Platform.MoreGame != null)
 			{

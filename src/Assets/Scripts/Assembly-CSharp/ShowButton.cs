@@ -21,26 +21,26 @@ public class ShowButton : MonoBehaviour
 	{
 		if (Object != null && ObjectName != null)
 		{
-			MyDebuger.Debuger.LogError((object)"Error");
+			MyDebuger.Debuger.LogError("Error");
 		}
 	}
 
 	public void Show()
 	{
-		GameObject gameObject;
+		GameObject target;
 		if (string.IsNullOrEmpty(ObjectName))
 		{
-			gameObject = Object;
+			target = Object;
 		}
 		else
 		{
-			gameObject = GameObject.Find(ObjectName) ?? System.Array.Find(transform.root.GetComponentsInChildren<Transform>(true), t => t.name == ObjectName).gameObject;
-			MyDebuger.Debuger.Log(ObjectName + gameObject);
+			target = GameObject.Find(ObjectName) ?? System.Array.Find(transform.root.GetComponentsInChildren<Transform>(true), t => t.name == ObjectName).gameObject;
+			MyDebuger.Debuger.Log(ObjectName + target);
 		}
-		gameObject.SetActiveRecursively(true);
+		target.SetActiveRecursively(true);
 		if (!string.IsNullOrEmpty(ParentName))
 		{
-			gameObject.transform.parent = GameObject.Find(ParentName).transform;
+			target.transform.parent = GameObject.Find(ParentName).transform;
 		}
 	}
 }

@@ -16,7 +16,7 @@ public class ViewBuildingButton : YcBehaviour
 
 	public void Start()
 	{
-		GetComponent<UIButton>().onClick.Add(new EventDelegate((EventDelegate.Callback)OnClickEvent));
+		GetComponent<UIButton>().onClick.Add(new EventDelegate(OnClickEvent));
 	}
 
 	private void OnClickEvent()
