@@ -316,7 +316,7 @@ public class AiPerson : Creature
 
 		Vector3 origin = collider.bounds.center;
 		origin.y = collider.bounds.min.y + .5f;
-		float ang_h = 0.5f;
+		float margin = 0.5f;
 		var ray = new Ray(origin, forwoard);
 
 		Vector3i pos;
@@ -325,7 +325,7 @@ public class AiPerson : Creature
 			Bounds b = GameUtils.PositionToBounds(pos);
 			b.IntersectRay(ray, out dist);
 
-			dist = Mathf.Max(dist - ang_h,0);
+			dist = Mathf.Max(dist - margin,0);
 		}
 		Vector3 Below = origin;
 		Below.y -= 1;
@@ -336,7 +336,7 @@ public class AiPerson : Creature
 		{
 			Bounds b = GameUtils.PositionToBounds(pos);
 			b.IntersectRay(ray2, out dist);
-			dist = Mathf.Max(dist - ang_h, 0);
+			dist = Mathf.Max(dist - margin, 0);
 		}
 		Debug.DrawLine(ray.origin, (ray.origin + ray.direction * dist),Color.green,5);
 		return (ray.origin + ray.direction * dist);
@@ -509,10 +509,10 @@ public class AiPerson : Creature
 		eu.z = 0;
 		transform.eulerAngles = eu;
 
-		var StunrPos = _player.CurrentChunk - CurrentChunk;
-		StunrPos.x = Mathf.Abs(StunrPos.x);
-		StunrPos.y = Mathf.Abs(StunrPos.y);
-		if (StunrPos.x > _player.AnimalCullDist || StunrPos.y > _player.AnimalCullDist)
+		var chunkDist = _player.CurrentChunk - CurrentChunk;
+		chunkDist.x = Mathf.Abs(chunkDist.x);
+		chunkDist.y = Mathf.Abs(chunkDist.y);
+		if (chunkDist.x > _player.AnimalCullDist || chunkDist.y > _player.AnimalCullDist)
 		{
 			gameObject.SetActiveRecursively(false);
 		}

@@ -155,7 +155,7 @@ public class Animal : Creature
         public override void Reset()
         {
             Target = Animal.FindTargetInView(this.Animal.collider, 4);
-            Target = (Vector3)Target.ObjectToWorld() + new Vector3(UnityEngine.Random.Range(-2, 2) + 0.5f, 0.5f, UnityEngine.Random.Range(-2, 2) + 0.5f);
+            Target = Target.ObjectToWorld() + new Vector3(UnityEngine.Random.Range(-2, 2) + 0.5f, 0.5f, UnityEngine.Random.Range(-2, 2) + 0.5f);
             Target.y = Animal.transform.position.y;
         }
 
@@ -295,14 +295,14 @@ public class Animal : Creature
         var narDir = dir.normalized;
         var pos = collider.bounds.center;
         pos.y = collider.bounds.min.y + 0.5f;
-        var many = 0.5f;
+        var margin = 0.5f;
         var ray = new Ray(pos, narDir);
         Vector3i hitPos;
         if (BlockRay.Raycast(ray, out hitPos, dist, true))
         {
             var hitBound = GameUtils.PositionToBounds(hitPos);
             hitBound.IntersectRay(ray, out dist);
-            dist = Mathf.Max(dist - many, 0);
+            dist = Mathf.Max(dist - margin, 0);
         }
 
 
@@ -313,7 +313,7 @@ public class Animal : Creature
         {
             var hitBound2 = GameUtils.PositionToBounds(hitPos);
             hitBound2.IntersectRay(ray2, out dist);
-            dist = Mathf.Max(dist - many, 0);
+            dist = Mathf.Max(dist - margin, 0);
         }
 
         UnityEngine.Debug.DrawLine(ray.origin, ray.origin + ray.direction * dist, UnityEngine.Color.green, 5);
@@ -369,7 +369,7 @@ public class Animal : Creature
 
     private bool ClickAction(GameObject gameObject, int i)
     {
-        (Interact as InteractTask).NeedInteract = true;
+        Interact.NeedInteract = true;
         Walk.Cancel();
         Idle.Cancel();
 
@@ -453,9 +453,9 @@ public class Animal : Creature
     void BuildTree()
     {
 
-        (Walk as WalkTask).Animal = this;
-        (Idle as IdleTask).Animal = this;
-        (Interact as InteractTask).Animal = this;
+        Walk.Animal = this;
+        Idle.Animal = this;
+        Interact.Animal = this;
 
         Idle.Reset();
         Walk.Reset();
@@ -489,10 +489,10 @@ public class Animal : Creature
         e.z = 0;
         this.transform.eulerAngles = e;
 
-        var cur = _player.CurrentChunk - CurrentChunk;
-        cur.x = Mathf.Abs(cur.x);
-        cur.y = Mathf.Abs(cur.y);
-        if (cur.x > _player.AnimalCullDist || cur.y > _player.AnimalCullDist)
+        var chunkDist = _player.CurrentChunk - CurrentChunk;
+        chunkDist.x = Mathf.Abs(chunkDist.x);
+        chunkDist.y = Mathf.Abs(chunkDist.y);
+        if (chunkDist.x > _player.AnimalCullDist || chunkDist.y > _player.AnimalCullDist)
         {
 
             SingletonScript<GameObjectManager>.Instance.Release(this.gameObject);
@@ -547,7 +547,7 @@ public class Animal : Creature
                         y--;
                     }
                     yield return new WaitForFixedUpdate();
-                    this.transform.position = (Vector3)wPos + new Vector3(0.5f, 2.5f, 0.5f);
+                    this.transform.position = wPos + new Vector3(0.5f, 2.5f, 0.5f);
                     topCoroutine = null;
                     yield break;
                 }
