@@ -34,7 +34,7 @@ public class BlockRay
                 if (ignoreTrigger && GameUtils.HasFlag(state, BlockState.Trigger))
                     return false;
 
-                resultBlock = (Vector3)b;
+                resultBlock = b;
                 collision = true;
                 return true;
             }
@@ -75,7 +75,7 @@ public class BlockRay
             }
 
             collision = true;
-            resultBlock = (Vector3)b;
+            resultBlock = b;
             return true;
         });
 

@@ -15,7 +15,7 @@ public class NameDisplay : YcBehaviour
     public void Start() 
 	{
         text = GetComponent<UILabel>();
-        player.NameChanged += new Action<string>(UpdateText);
+        player.NameChanged += UpdateText;
         UpdateText(player.Name);
     }
 
@@ -24,6 +24,6 @@ public class NameDisplay : YcBehaviour
     }
 
     public void OnDestroy() {
-        player.NameChanged -= new Action<string>(UpdateText);
+        player.NameChanged -= UpdateText;
     }
 }
