@@ -9,17 +9,17 @@ public class TouchToRotate : MonoBehaviour
 	public float speed = 1;
 	bool pressed = false;
 	float angle = -40;
-	float w = -0.5f;
+	float elevation = -0.5f;
 	public bool AutoRotation = true;
 
-	void OnPress(bool flag){
-		pressed = flag;
+	void OnPress(bool isPressed){
+		pressed = isPressed;
 	}
 
 	void OnDrag(Vector2 input){
 		pressed = true;
 		angle -= input.x;
-		w = Mathf.Clamp( w+input.y*0.01f, -1.5699236f,1.5699236f );
+		elevation = Mathf.Clamp( elevation+input.y*0.01f, -1.5699236f,1.5699236f );
 	}
 
 	void Update(){
@@ -27,7 +27,7 @@ public class TouchToRotate : MonoBehaviour
 			angle -= Time.deltaTime*speed;
 		}
 		Target.rotation = Quaternion.AngleAxis( angle, axis );
-		Target.position = new Vector3( Mathf.Cos(w),Mathf.Sin(w),0 )*dist+Center.position;
+		Target.position = new Vector3( Mathf.Cos(elevation),Mathf.Sin(elevation),0 )*dist+Center.position;
 	}
 
 }
