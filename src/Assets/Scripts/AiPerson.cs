@@ -440,11 +440,11 @@ public class AiPerson : Creature
 		_jumpChecker.AddComponent<BoxCollider>();
 		_checkerCol = _jumpChecker.GetComponent<BoxCollider>();
 		_checkerCol.isTrigger = true;
-		Bounds aa = new Bounds(col.center + Vector3.up, col.size - Vector3.one * 0.2f);
-		Bounds bb = new Bounds(col.center + Vector3.up + Vector3.forward, col.size - Vector3.one * 0.2f);
-		aa.Encapsulate(bb);
-		_checkerCol.center = aa.center;
-		_checkerCol.size = aa.size;
+		Bounds jumpBox = new Bounds(col.center + Vector3.up, col.size - Vector3.one * 0.2f);
+		Bounds aheadBox = new Bounds(col.center + Vector3.up + Vector3.forward, col.size - Vector3.one * 0.2f);
+		jumpBox.Encapsulate(aheadBox);
+		_checkerCol.center = jumpBox.center;
+		_checkerCol.size = jumpBox.size;
 		ck = _jumpChecker.AddComponent<FrontCheck>();
 		ck.TriggerStay += JumpStay;
 		_jumpChecker.transform.localRotation = Quaternion.identity;
